@@ -1,0 +1,302 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Drawing;
+using System.Windows.Forms;
+using Norrevo.Multimarker.Utils.mm50filter;
+using mm50simple;
+using Microsoft.WindowsAPICodePack.Dialogs;
+using Microsoft.VisualBasic.FileIO;
+using Norrevo.Multimarker.Utils.Logging;
+using Norrevo.Multimarker.Utils;
+
+namespace mm60PlgSv連合会取り込み
+{
+    public partial class FormMain : Form
+    {
+
+        internal mmPlugin mmActivePlugin;
+
+        internal int mmStatus;
+
+        mm50simple.mm団体 mmActive団体;
+
+        #region メイン画面
+
+        // メッセージ表示
+        public string MainMessage { 
+            get { return lblMainMessage.Text; }
+            set { lblMainMessage.Text = value; }
+        }
+
+        // cmdNext Enabled変更
+        public void cmdNextEnable(bool enabled)
+        {
+            cmdNext.Enabled = enabled;
+        }
+
+        // cmdBack Enabled変更
+        public void cmdBackEnable(bool enabled)
+        {
+            cmdBack.Enabled = enabled;
+        }
+
+        #endregion
+
+
+        private mmEngカウント mmEngCount;
+
+        private bool doReset;
+
+        DateTime mm健診年度 = new DateTime();
+
+        public FormMain()
+        {
+            InitializeComponent();
+
+            doInit();
+
+            doReset = false;
+        }
+
+        private void FormMain_Load(object sender, EventArgs e)
+        {
+            this.Icon = 実行環境.AppIcon;
+            this.BackColor = 実行環境.色設定.rz20テーマ色(1);
+            this.panelLeft.BackColor = 実行環境.色設定.rz20テーマ色(2);
+
+            this.labelVersion.Text = mmActivePlugin.Version;
+
+            this.Text = mmActivePlugin.タイトル;
+            this.labelタイトル.Text = this.Text;
+            this.label説明.Text = mmActivePlugin.説明;
+            this.cmdBack.Left = this.cmdNext.Left;
+            this.cmdBack.Visible = false;
+
+            mmActive団体 = mmActivePlugin.xActive団体;
+            this.mm健診年度 = mmActivePlugin.x健診年度;
+            this.label団体.Text = mmActive団体.名称;
+
+            this.ucWrite.mmActive団体 = mmActive団体;
+
+            // メモリ集計作成
+            mmEngCount = new mmEngカウント();
+            mmEngCount.mmActive団体 = this.mmActive団体;
+
+            this.ucRead.mmActive団体 = this.mmActive団体;
+
+            mm50Log.doSave(mmActive団体, this.Text, "FormMain Load");
+        }
+
+        #region データ処理
+        private void doInit()
+        {
+            try
+            {
+                clsDataAccess.doCreateTable("mm60_登録_FKAC131", clsCreateTable.getFKAC131TableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_FKAC163", clsCreateTable.getFKAC163TableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_FKAC164", clsCreateTable.getFKAC164TableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_TKAB051", clsCreateTable.getTKAB051TableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_TKAB061", clsCreateTable.getTKAB061TableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_ログ読み込み", clsCreateTable.getLogTableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_設定ファイル", clsCreateTable.getSettingTableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_設定割当", clsCreateTable.getSettingMapTableSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_健診結果_v", clsCreateTable.getKenshinKKViewSql(), false);
+                clsDataAccess.doCreateTable("mm60_登録_FKAC167_設定", clsCreateTable.getFKAC167SettingTableSql(), false);
+
+                clsDataAccess.replaceProcedure("mm和暦変換", clsCreateTable.getWarekiChangeSql());
+                clsDataAccess.replaceProcedure("mmゼロ埋め", clsCreateTable.getZeroPaddingSql());
+
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+        #endregion
+
+        private void cmdClose_Click(object sender, EventArgs e)
+        {
+            this.Close();
+
+        }
+
+        private void xShow()
+        {
+        }
+
+        private void cmdNext_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                // エラーがある場合は、次へに処理を行わさせない
+                if (clsFunc.existsError(6) || clsFunc.existsError(5) || clsFunc.existsError(4))
+                {
+                    this.ucRead.selectErrorRow(5);
+                    MessageBox.Show(string.Format("エラーがある為[{0}]処理は行えません{1}先にエラーを解決してください", cmdNext.Text, "\r\n"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                // 未取り込みのデータが存在する場合もダメ
+                if (clsFunc.existsError(0))
+                {
+                    this.ucRead.selectErrorRow(0);
+                    MessageBox.Show(string.Format("未取り込みのデータが存在する為、[{0}]処理が行えません{1}先に[取り込み]を行ってください。", cmdNext.Text, "\r\n"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                // 最低限のテーブル(FKAC・TKAB)が揃っていないと遷移させない
+                if (!isNext())
+                {
+                    MessageBox.Show(string.Format("FKAC131 または {0}FKAC163 か FKAC167 が未取り込みの為、{0}[次へ]の処理は行えません{0}先に取り込みを行ってください。", "\r\n"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    return;
+                }
+
+                this.doPageChange(true);
+
+                this.ucWrite.createYoboData();
+
+            }
+            catch (Exception ex) 
+            { 
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+        }
+
+        private void cmdBack_Click(object sender, EventArgs e)
+        {
+            doPageChange(false);
+        }
+
+        private void doPageChange(bool callNextBtnFlg)
+        {
+            this.ucWrite.Location = clsConst.PAGE_PANEL_LOCATION;
+            this.ucWrite.Width = (this.Width - this.ucWrite.Left) - 8;
+
+            this.cmdNext.Enabled = !callNextBtnFlg;
+            this.cmdBack.Enabled = callNextBtnFlg;
+
+            this.ucRead.Visible = !callNextBtnFlg;
+            this.ucWrite.Visible = callNextBtnFlg;
+
+            this.cmdNext.Visible = !callNextBtnFlg;
+            this.cmdBack.Visible = callNextBtnFlg;
+        }
+
+        private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (doReset){
+                return;
+            }
+
+            DialogResult result = MessageBox.Show(string.Format("{0}を終了してもよろしいですか？", this.Text), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+
+            if (result != DialogResult.Yes)
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            try
+            {
+                this.ucRead.doCancel();
+                this.ucWrite.doCancel();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            GC.Collect(); // ガベージコレクタに不要なオブジェクトを回収させる 
+
+        }
+
+        private bool isNext()
+        {
+            // ここで行わないとT/F判定他処理が行えない
+            DataTable dt = clsDataAccess.getDataTypeCount();
+
+            int cntK = clsFunc.getDataTypeCount("FKAC131", dt);
+
+            int cntT061 = clsFunc.getDataTypeCount("FKAC163", dt);
+            int cntT067 = clsFunc.getDataTypeCount("FKAC167", dt);
+
+            return (cntK > 0 && (cntT061 > 0 || cntT067 > 0));
+
+        }
+
+        private void cmdInit_Click(object sender, EventArgs e)
+        {
+        }
+
+        #region データ表示
+
+        public void pnlSettingCommentVisible(bool visibled)
+        {
+        }
+
+        #endregion
+
+        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        {
+            this.linkLabel1.Enabled = this.checkBox1.Checked;
+        }
+
+        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            DialogResult result = MessageBox.Show(string.Format("全ての処理を終了して、初期状態に戻しますか？{1}初期に戻した場合は、画面も閉じられます", this.Text, "\r\n"), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
+
+            if (result != DialogResult.Yes)
+            {
+                return;
+            }
+
+            try
+            {
+                // 画面初期化
+                doPageChange(false);
+
+                // 処理初期化
+                this.ucRead.doCancel();
+                this.ucWrite.doCancel();
+
+                // 設定の初期化
+                 Properties.Settings.Default.Reset();
+                 Properties.Settings.Default.Save();
+
+                // テーブル削除
+                clsDataAccess.dropTable("mm60_登録_FKAC131");
+                clsDataAccess.dropTable("mm60_登録_FKAC163");
+                clsDataAccess.dropTable("mm60_登録_FKAC164");
+                clsDataAccess.dropTable("mm60_登録_TKAB051");
+                clsDataAccess.dropTable("mm60_登録_TKAB061");
+                clsDataAccess.dropTable("mm60_登録_FKAC167");
+                clsDataAccess.dropTable("mm60_登録_FKAC167_設定");
+                clsDataAccess.dropTable("mm60_登録_ログ読み込み");
+                clsDataAccess.dropTable("mm60_登録_設定ファイル");
+                clsDataAccess.dropTable("mm60_登録_設定割当");
+
+                // 一時テーブル削除
+                clsDataAccess.dropTable("mm60_登録_横並び");
+                clsDataAccess.dropView("mm60_登録_横並び_登録用_v");
+                clsDataAccess.dropView("mm60_登録_横並び_表示用_v");
+                clsDataAccess.dropView("mm60_登録_健診結果_v");
+                clsDataAccess.dropProcedure("mm和暦変換");
+                clsDataAccess.dropProcedure("mmゼロ埋め");
+
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            this.doReset = true;
+
+            this.Close();
+                  
+            
+        }
+
+    }
+}
