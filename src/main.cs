@@ -254,6 +254,26 @@ namespace mm60PlgSv連合会取り込み
 
             try
             {
+                doAllReset();
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+
+            this.doReset = true;
+
+            this.Close();
+                  
+            
+        }
+
+
+        /// <summary>
+        /// 初期に戻す（画面・処理・設定を初期化し、作業テーブルを削除）
+        /// </summary>
+        internal void doAllReset()
+        {
                 // 画面初期化
                 doPageChange(false);
 
@@ -285,18 +305,6 @@ namespace mm60PlgSv連合会取り込み
                 clsDataAccess.dropProcedure("mm和暦変換");
                 clsDataAccess.dropProcedure("mmゼロ埋め");
 
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-
-            this.doReset = true;
-
-            this.Close();
-                  
-            
         }
-
     }
 }

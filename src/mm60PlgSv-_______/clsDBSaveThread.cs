@@ -1,6 +1,5 @@
 namespace mm60PlgSv連合会取り込み
 {
-    using mm50.core.threads;
     using System;
     using System.Collections.Generic;
     using System.Data;
@@ -28,7 +27,7 @@ namespace mm60PlgSv連合会取り込み
             {
                 this.doInit();
                 dataSaveDelegate token = this.getDelegateSaveProc();
-                mm50.data.clsDataBase.getInstance().BeginTran();
+                clsDataBase.getInstance().BeginTran();
                 DataTable yokonarabiData = this.getYokonarabiData(this.DuplicateKbn);
                 proc.TotalCount = yokonarabiData.Rows.Count;
                 base.OnProcessStart(proc);
@@ -48,14 +47,14 @@ namespace mm60PlgSv連合会取り込み
                     }
                     token(sql, row, sysdate);
                 }
-                mm50.data.clsDataBase.getInstance().Commit();
+                clsDataBase.getInstance().Commit();
                 proc.Message = string.Format("{0}（{1}秒かかりました）", string.Format("{0}が完了しました", "登録処理"), proc.TotalSeconds());
             }
             catch (Exception exception)
             {
                 proc.Message = exception.Message;
                 proc.IsException = true;
-                mm50.data.clsDataBase.getInstance().Rollback();
+                clsDataBase.getInstance().Rollback();
             }
             base.OnProcessEnd(proc);
         }
@@ -83,7 +82,7 @@ namespace mm60PlgSv連合会取り込み
         private Dictionary<string, string> getColumnNameDic(string tableName)
         {
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            DataTable columnInfo = mm50.data.clsDataAccess.getColumnInfo(tableName);
+            DataTable columnInfo = clsDataAccess.getColumnInfo(tableName);
             string key = "";
             foreach (DataRow row in columnInfo.Rows)
             {
@@ -114,7 +113,7 @@ namespace mm60PlgSv連合会取り込み
             string sqlYokonarabiV_data = mm60PlgSv連合会取り込み.clsFunc.getSqlYokonarabiV_data(true);
             sqlYokonarabiV_data = sqlYokonarabiV_data.Replace("{table}", "mm60_登録_横並び_登録用_v");
             sqlYokonarabiV_data = sqlYokonarabiV_data.Replace("{where}", string.Format("[新規重複] = '{0}'", (dupKbn ?? "").Replace("'", "''")));
-            return mm50.data.clsDataBase.getInstance().doSqlQuery(sqlYokonarabiV_data);
+            return clsDataBase.getInstance().doSqlQuery(sqlYokonarabiV_data);
         }
 
         private SqlCommand createInsertCommand()
@@ -124,7 +123,7 @@ namespace mm60PlgSv連合会取り込み
             str = str + this.getKenshinInsertSql();
             str = str + this.getKenshinCountUpdSql();
             str = str + this.getMonshinInsertSql();
-            return mm50.data.clsDataBase.getInstance().createCommand(str);
+            return clsDataBase.getInstance().createCommand(str);
         }
 
         private SqlCommand createUpdateCommand()
@@ -134,7 +133,7 @@ namespace mm60PlgSv連合会取り込み
             str = str + this.getKenshinUpdateSql();
             str = str + this.getMonshinUpdateSql();
             str = str + this.getMonshinInsertSql();
-            return mm50.data.clsDataBase.getInstance().createCommand(str);
+            return clsDataBase.getInstance().createCommand(str);
         }
 
         private void doInsert(SqlCommand sql, DataRow row, string sysdate)
@@ -154,7 +153,7 @@ namespace mm60PlgSv連合会取り込み
                 num++;
             }
             valucInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
-            mm50.data.clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
+            clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
         }
 
         private void doUpdate(SqlCommand sql, DataRow row, string sysdate)
@@ -183,7 +182,7 @@ namespace mm60PlgSv連合会取り込み
                 num++;
             }
             valucInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
-            mm50.data.clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
+            clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
         }
 
         private string getDeclare()
