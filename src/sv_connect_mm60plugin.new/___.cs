@@ -204,7 +204,7 @@ namespace mm60PlgSv連合会取り込み
 
             // 出力フォルダ作成
             System.IO.Directory.CreateDirectory(OutputFolder);
-            ConvertLogFileName = OutputFolder + @"\" + string.Format(@"{0:yyyyMMddHHmmss}_convlog.csv", System.DateTime.Now);
+            ConvertLogFileName = System.IO.Path.Combine(OutputFolder, string.Format(@"{0:yyyyMMddHHmmss}_convlog.csv", System.DateTime.Now));
 
             return true;
         }
