@@ -400,7 +400,7 @@ namespace mm60PlgSv連合会取り込み
                 from 
                     {table}
                 where
-                    [データ種別] = '{dataType}'
+                    isnull([データ種別], '') = '{dataType}'
             ";
             sql = sql.Replace("{table}", SETTING_TABLE);
             sql = sql.Replace("{dataType}", FileType.Replace("'", "''"));
