@@ -478,6 +478,27 @@ namespace mm60PlgSv連合会取り込み
         {
             return Strings.StrConv(buff, VbStrConv.Narrow, 0).TrimStart('0');
         }
+
+        /// <summary>
+        /// 処理スレッドから画面スレッドで実行します（画面が閉じられていれば何もしません）
+        /// </summary>
+        /// <param name="control"></param>
+        /// <param name="action"></param>
+        public static void doInvoke(System.Windows.Forms.Control control, Action action)
+        {
+            if (control.IsDisposed || !control.IsHandleCreated)
+            {
+                return;
+            }
+            try
+            {
+                control.BeginInvoke(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // 画面が閉じられた
+            }
+        }
     }
 
 }

@@ -677,7 +677,7 @@ namespace mm60PlgSv連合会取り込み
             catch (Exception ex)
             {
                 string message = ex.Message;
-                doInvoke(() => endImport(message));
+                clsFunc.doInvoke(this, () => endImport(message));
             }
         }
 
@@ -691,7 +691,7 @@ namespace mm60PlgSv連合会取り込み
 
             int totalCount = e.TotalCount;
             string message = e.Message;
-            doInvoke(() =>
+            clsFunc.doInvoke(this, () =>
             {
                 this.progressBar.Maximum = Math.Max(totalCount, 1);
                 this.progressBar.Value = 0;
@@ -707,7 +707,7 @@ namespace mm60PlgSv連合会取り込み
             int count = e.Count;
             string message = e.Message;
             string fileKey = e.FileKey;
-            doInvoke(() =>
+            clsFunc.doInvoke(this, () =>
             {
                 this.progressBar.Value = Math.Max(0, Math.Min(count, this.progressBar.Maximum));
                 if (message.Length > 0)
@@ -724,7 +724,7 @@ namespace mm60PlgSv連合会取り込み
         private void saveThread_processEnd(object sender, clsProgressEvent e)
         {
             string message = e.Message;
-            doInvoke(() => endImport(message));
+            clsFunc.doInvoke(this, () => endImport(message));
         }
 
         /// <summary>
@@ -772,26 +772,6 @@ namespace mm60PlgSv連合会取り込み
             setNextEnable(!importing);
         }
 
-        /// <summary>
-        /// 画面スレッドで実行します
-        /// </summary>
-        /// <param name="action"></param>
-        private void doInvoke(Action action)
-        {
-            if (this.IsDisposed || !this.IsHandleCreated)
-            {
-                return;
-            }
-
-            try
-            {
-                this.BeginInvoke(action);
-            }
-            catch (InvalidOperationException)
-            {
-                // 画面が閉じられた
-            }
-        }
 
         #endregion
 

@@ -189,7 +189,7 @@ namespace mm60PlgSv連合会取り込み
         {
             string message = e.Message;
             Dictionary<string, object> param = e.paramDic;
-            doInvoke(() => doYokonarabiEnd(message, param));
+            clsFunc.doInvoke(this, () => doYokonarabiEnd(message, param));
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace mm60PlgSv連合会取り込み
         {
             string message = e.Message;
             bool isException = e.IsException;
-            doInvoke(() => doRegisterEnd(message, isException));
+            clsFunc.doInvoke(this, () => doRegisterEnd(message, isException));
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace mm60PlgSv連合会取り込み
                 {
                     // 処理の外で起きた例外も画面に返す
                     string message = ex.Message;
-                    doInvoke(() =>
+                    clsFunc.doInvoke(this, () =>
                     {
                         this.lblMessage.Text = message;
                         doEndThread();
@@ -365,7 +365,7 @@ namespace mm60PlgSv連合会取り込み
             int count = e.Count;
             int total = e.TotalCount;
             string message = e.Message;
-            doInvoke(() =>
+            clsFunc.doInvoke(this, () =>
             {
                 this.progressBar.Maximum = Math.Max(total, 1);
                 this.progressBar.Value = Math.Max(0, Math.Min(count, this.progressBar.Maximum));
@@ -373,25 +373,6 @@ namespace mm60PlgSv連合会取り込み
             });
         }
 
-        /// <summary>
-        /// 画面スレッドで実行する
-        /// </summary>
-        /// <param name="action">処理</param>
-        private void doInvoke(Action action)
-        {
-            if (this.IsDisposed || !this.IsHandleCreated)
-            {
-                return;
-            }
-            try
-            {
-                this.BeginInvoke(action);
-            }
-            catch (InvalidOperationException)
-            {
-                // 画面が閉じられた
-            }
-        }
 
         /// <summary>
         /// 処理の終了
