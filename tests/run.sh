@@ -7,13 +7,14 @@ cd "$(dirname "$0")/.."
 bash stubs/db-start.sh --fresh
 dotnet build tests/mm60PlgSv.Tests/mm60PlgSv.Tests.csproj -nologo -v q
 
-if [ -z "${DISPLAY:-}" ]; then
-    Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
-    XVFB_PID=$!
-    trap 'kill $XVFB_PID 2>/dev/null || true' EXIT
-    export DISPLAY=:97
-    sleep 1
-fi
+# 画面はいつも専用の Xvfb（空いている番号）を使う
+d=97
+while [ -e /tmp/.X$d-lock ]; do d=$((d + 1)); done
+Xvfb :$d -screen 0 1280x1024x24 >/dev/null 2>&1 &
+XVFB_PID=$!
+trap 'kill $XVFB_PID 2>/dev/null || true' EXIT
+export DISPLAY=:$d
+sleep 1
 
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 result=$(mktemp -d)/result.xml
