@@ -206,7 +206,7 @@ namespace mm60PlgSv連合会取り込み
                 if (param != null)
                 {
                     CountDic = param;
-                    ConvertLogPath = param.ContainsKey("convertLog") ? param["convertLog"].ToString() : "";
+                    ConvertLogPath = param.ContainsKey("convertLog") ? param["convertLog"].ToString() : ConvertLogPath;
                     doShowCount();
                     doShowData();
                 }
@@ -729,7 +729,7 @@ namespace mm60PlgSv連合会取り込み
         private void doShowData()
         {
             string sql = clsFunc.getSqlYokonarabiV_data();
-            sql = sql.Replace("{table}", "mm60_登録_横並び_表示用_v");
+            sql = sql.Replace("{table}", clsConst.TABLE_YOKONARABI_VIEW_V);
 
             YokonarabiData = clsDataBase.getInstance().doSqlQuery(sql);
             this.dgvData.DataSource = YokonarabiData;

@@ -91,8 +91,12 @@ namespace mm60PlgSv連合会取り込み.Tests
         [Fact]
         public void ファイル名とヘッダが食い違うファイルは状態4で記録され取り込まない()
         {
-            string folder = TestEnv.copyExamples("FKAC163");
+            string folder = TestEnv.copyExamples("FKAC131", "FKAC163");
             string file = Directory.GetFiles(folder, "*FKAC163*.csv")[0];
+            // 名前を「_」で4つに分けられない（データ種別の無い）ファイルが2つ
+            string[] badNames = { Path.Combine(folder, "00139998_FKAC131_20181001.csv"), Path.Combine(folder, "00139998_FKAC163_20181001.csv") };
+            File.Move(Directory.GetFiles(folder, "*FKAC131*.csv")[0], badNames[0]);
+            File.Copy(file, badNames[1]);
             rewrite(file, lines => { string[] f = lines[0].Split(','); f[0] = "99999999"; lines[0] = string.Join(",", f); });
 
             using (FormMain frm = TestEnv.resetDb())
@@ -104,13 +108,14 @@ namespace mm60PlgSv連合会取り込み.Tests
                 DataRow setting = settingOf(file);
                 Assert.Equal(4, Convert.ToInt32(setting["状態"]));
                 Assert.Equal(new[] { "保険者番号が一致しません" }, logs(setting["fileKey"].ToString()));
-                DataGridViewRow row = rows(uc).Single();
-                Assert.Equal("エラー", row.Cells["colStatusName"].Value);
-                Assert.Equal("保険者番号が一致しません", row.Cells["colErrorMessage"].Value);
+                Assert.Equal(3, rows(uc).Count);
+                Assert.All(rows(uc), r => Assert.Equal("エラー", r.Cells["colStatusName"].Value));
+                Assert.Equal("保険者番号が一致しません", rows(uc).Single(r => r.Cells["colFileName"].Value.Equals(Path.GetFileName(file))).Cells["colErrorMessage"].Value);
                 Assert.True(clsFunc.existsError(4));
 
                 import(uc);
-                Assert.Equal(4, Convert.ToInt32(settingOf(file)["状態"]));
+                Assert.All(new[] { file }.Concat(badNames), f => Assert.Equal(4, Convert.ToInt32(settingOf(f)["状態"])));
+                Assert.Equal(0, count("mm60_登録_FKAC131"));
                 Assert.Equal(0, count("mm60_登録_FKAC163"));
             }
         }

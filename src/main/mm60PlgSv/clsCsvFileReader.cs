@@ -396,7 +396,7 @@ namespace mm60PlgSv連合会取り込み
         {
             string sql = @"
                 select 
-                    count([データ種別])
+                    count(*)
                 from 
                     {table}
                 where
