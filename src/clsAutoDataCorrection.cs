@@ -186,7 +186,7 @@ namespace mm60PlgSv連合会取り込み
                 switch (roundRule)
                 {
                     case RuleType.Round:
-                        value = Math.Round(dValue, 0).ToString();
+                        value = Math.Round(dValue, 0, MidpointRounding.AwayFromZero).ToString();
                         break;
                     case RuleType.Rate100:
                         value = (dValue * 100).ToString();

@@ -88,7 +88,7 @@ namespace mm60PlgSv連合会取り込み
             HashSet<string> colSqlList = new HashSet<string>();
             foreach (DataRow row in dtYokonarabiItem.Rows)
             {
-                if ("ST".Equals(row["XMLデータ型"].ToString()))
+                if ("ST".Equals(row["XMLデータ型"].ToString()) || "健康診断を実施した医師の氏名".Equals(row["項目名"].ToString()))
                 {
                     colSqlList.Add(string.Format("[{0}] nvarchar(256),\r\n", escapeName(row["項目名"].ToString())));
                 }

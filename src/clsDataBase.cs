@@ -147,7 +147,7 @@ namespace mm60PlgSv連合会取り込み
                             command.Parameters[bindName].Value = (int)double.Parse(item.Value.Value);
                             break;
                         case "bigint":
-                            command.Parameters[bindName].Value = double.Parse(item.Value.Value);
+                            command.Parameters[bindName].Value = decimal.Parse(item.Value.Value);
                             break;
                         case "datetime":
                             command.Parameters[bindName].Value = DateTime.Parse(item.Value.Value);

@@ -190,7 +190,7 @@ namespace mm60PlgSv連合会取り込み
             switch (row["DATA_TYPE"].ToString().ToLower())
             {
                 case "int":
-                case "bint":
+                case "bigint":
                 case "numeric":
                     double d;
                     ret = double.TryParse(pair.Value, out d);
@@ -222,7 +222,7 @@ namespace mm60PlgSv連合会取り込み
                     ret = pair.Value.Length <= int.Parse(row["CHARACTER_MAXIMUM_LENGTH"].ToString());
                     break;
                 case "int":
-                case "bint":
+                case "bigint":
                     ret = pair.Value.Length <= int.Parse(row["NUMERIC_PRECISION"].ToString());
                     break;
                 case "numeric":
@@ -235,7 +235,7 @@ namespace mm60PlgSv連合会取り込み
                         ret = pair.Value.Length <= precision;
                         break;
                     }
-                    if (idxPoint > 0)
+                    if (idxPoint >= 0)
                     {
                         string[] numData = pair.Value.Split('.');
                         ret = numData[0].Length <= precision && numData[1].Length <= scale;
@@ -253,7 +253,7 @@ namespace mm60PlgSv連合会取り込み
             bool ret = true;
             string jlac10 = "検査項目コード";
             
-            KeyValuePair<string, string> pair = new KeyValuePair<string, string>(jlac10, data[jlac10]);
+            KeyValuePair<string, string> pair = new KeyValuePair<string, string>(jlac10, data.ContainsKey(jlac10) ? data[jlac10] : "");
             if (!jlac10Set.Contains(pair.Value))
             {
                 ErrorList.Add(new clsValidationError(pair, "存在しない項目が設定されています", keyList.IndexOf(pair.Key)));

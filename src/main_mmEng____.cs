@@ -40,10 +40,12 @@ on
  ho.[健診ID] = mm.[健診_健診データ番号]
 where
  [年度] = {yy}
+ and ({sql絞込み})
 ";
             sql = sql.Replace("{table_共通}", this.mmActive団体.Tables.sql共通);
             sql = sql.Replace("{table_保健指導}", this.mmActive団体.Tables保健指導.sql保健指導);
             sql = sql.Replace("{yy}", this.mm健診年度.Year.ToString());
+            sql = sql.Replace("{sql絞込み}", this.mmSql絞込み);
             sql = sql.Replace("{sql分類}", "count(*) as [健診受診者], count(ho.[ID]) as [保健指導対象者]");
 
             DataTable tb = mm40Database.doSqlQuery(sql);

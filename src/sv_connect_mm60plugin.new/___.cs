@@ -323,8 +323,7 @@ namespace mm60PlgSv連合会取り込み
                     [個人番号],
                     case when [健診実施保険者]   = {hokenja_no} then dbo.mmゼロ埋め([受診券整理番号２], 11) end,
                     case when [利用券発行保険者] = {hokenja_no} then dbo.mmゼロ埋め([利用券整理番号２], 11) end,
-                    {fkac167_columns},
-                    {hba1c}
+                    {fkac167_columns}{hba1c}
                 from
                     [{tbl_fkac167}]
             ";
@@ -350,7 +349,7 @@ namespace mm60PlgSv連合会取り込み
             string hba1cStr = "";
             if (existsHBA1C)
             {
-                hba1cStr = @"case when [ＨｂＡ１ｃ（NGSP値）] is null then [ＨｂＡ１ｃ（JDS値）] else [ＨｂＡ１ｃ（NGSP値）] end
+                hba1cStr = @",case when [ＨｂＡ１ｃ（NGSP値）] is null then [ＨｂＡ１ｃ（JDS値）] else [ＨｂＡ１ｃ（NGSP値）] end
 ";
                 comlist.Add("HbA1c");
             }

@@ -176,7 +176,7 @@ namespace mm60PlgSv連合会取り込み
 
                     if (field == "")
                     {
-                        field = name;
+                        field = string.Format("[{0}] as [{1}]", name, setting["割当列"].ToString());
                     }
                     if (field.Length > 0)
                     {

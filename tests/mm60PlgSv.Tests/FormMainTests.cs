@@ -48,8 +48,24 @@ namespace mm60PlgSv連合会取り込み.Tests
             }
             Assert.True(clsDataAccess.existsProcedure("mm和暦変換"));
             Assert.True(clsDataAccess.existsProcedure("mmゼロ埋め"));
-            DataTable dt = TestEnv.query("select dbo.mm和暦変換('4', 300401)");
+            DataTable dt = TestEnv.query("select dbo.mm和暦変換('4', 300401), dbo.mm和暦変換('5', 10601), dbo.mm和暦変換('R', 10601)");
             Assert.Equal(new DateTime(2018, 4, 1), (DateTime)dt.Rows[0][0]);
+            // 令和
+            Assert.Equal(new DateTime(2019, 6, 1), (DateTime)dt.Rows[0][1]);
+            Assert.Equal(new DateTime(2019, 6, 1), (DateTime)dt.Rows[0][2]);
+        }
+
+        [Fact]
+        public void 集計は絞込みの条件で数える()
+        {
+            mmEngカウント eng = new mmEngカウント();
+            eng.mmActive団体 = mm団体.getInstance(1);
+            eng.mm健診年度 = new DateTime(2018, 4, 1);
+            int all = Convert.ToInt32(eng.do集計().Rows[0]["健診受診者"]);
+
+            // 例の A（2018年度）を除く
+            eng.mmSql絞込み = "mm.[個人_整理用番号２] <> '1390000001'";
+            Assert.Equal(all - 1, Convert.ToInt32(eng.do集計().Rows[0]["健診受診者"]));
         }
 
         [Fact]

@@ -50,12 +50,14 @@ namespace mm60PlgSv連合会取り込み.Tests
         [Fact]
         public void 検証に通らない行とフッタ件数の不一致は状態5でログとエラー一覧に残る()
         {
-            string folder = TestEnv.copyExamples("FKAC131", "TKAB051");
+            string folder = TestEnv.copyExamples("FKAC131", "TKAB051", "FKAC163");
             string fkac131 = Directory.GetFiles(folder, "*FKAC131*.csv")[0];
             string tkab051 = Directory.GetFiles(folder, "*TKAB051*.csv")[0];
-            // FKAC131 の1行目の保険者番号（int）を文字に、TKAB051 のフッタ件数を1つ多く
+            string fkac163 = Directory.GetFiles(folder, "*FKAC163*.csv")[0];
+            // FKAC131 の1行目の保険者番号（int）を文字に、TKAB051 のフッタ件数を1つ多く、FKAC163 の1行目を検査項目コードの前で切る
             rewrite(fkac131, lines => { string[] f = lines[2].Split(','); f[0] = "ABC"; lines[2] = string.Join(",", f); });
             rewrite(tkab051, lines => lines[lines.Count - 1] = (footer(tkab051) + 1).ToString());
+            rewrite(fkac163, lines => lines[2] = string.Join(",", lines[2].Split(',').Take(13)));
 
             using (FormMain frm = TestEnv.resetDb())
             {
@@ -70,6 +72,9 @@ namespace mm60PlgSv連合会取り込み.Tests
                 Assert.Equal(footer(fkac131) - 1, count("mm60_登録_FKAC131"));
                 Assert.Contains(clsConst.ERR_MSG_CSV_FIELD_TYPE, logs(r131["fileKey"].ToString()));
                 Assert.Contains(clsConst.ERR_MSG_CSV_DATA_COUNT, logs(r051["fileKey"].ToString()));
+                DataRow r163 = settingOf(fkac163);
+                Assert.Equal(5, Convert.ToInt32(r163["状態"]));
+                Assert.Equal(new[] { clsConst.ERR_MSG_CSV_NO_FIELD }, logs(r163["fileKey"].ToString()));
 
                 DataGridViewRow row = rows(uc).Single(r => r.Cells["colFileName"].Value.Equals(Path.GetFileName(fkac131)));
                 Assert.Equal("エラー", row.Cells["colStatusName"].Value);

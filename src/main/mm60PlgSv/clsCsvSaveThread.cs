@@ -123,6 +123,7 @@ namespace mm60PlgSv連合会取り込み
                     if (CancelFlg)
                     {
                         clsDataBase.getInstance().Rollback();
+                        reader.close();
                         return false;
                     }
 
@@ -184,10 +185,18 @@ namespace mm60PlgSv連合会取り込み
                 OnProcessStatus(evt);
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
                 clsDataBase.getInstance().Rollback();
                 reader.close();
+
+                // 取り込めなかったファイルはエラー（状態５）とし、理由をログに残す
+                clsDataBase.getInstance().BeginTran();
+                reader.Status = 5;
+                saveSetting(reader);
+                clsFunc.saveLogErrorMessage(reader.FileKey, 0, e.Message);
+                clsDataBase.getInstance().Commit();
+                return false;
             }
 
             reader.close();

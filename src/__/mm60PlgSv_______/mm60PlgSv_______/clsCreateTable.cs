@@ -971,10 +971,12 @@ namespace mm60PlgSv連合会取り込み
                  set @m = (@rzdate / 100) % 100;
                  set @y = (@rzdate / 10000) % 100;
                  set @y = case 
+                 when @wareki = 'R' then @y + 2018
                  when @wareki = 'H' then @y + 1988
                  when @wareki = 'S' then @y + 1925
                  when @wareki = 'T' then @y + 1911 
                  when @wareki = 'M' then @y + 1867 
+                 when @wareki = '5' then @y + 2018
                  when @wareki = '4' then @y + 1988
                  when @wareki = '3' then @y + 1925 
                  when @wareki = '2' then @y + 1911 
