@@ -76,6 +76,18 @@ namespace mm60PlgSv連合会取り込み.Tests
             DataRow b = shown(uc, B);
             Assert.Equal(250, Convert.ToDouble(b["身長"]));
             Assert.Equal(138, Convert.ToDouble(b["収縮期血圧"]));
+
+            // 医師の氏名の XMLデータ型 が ST でなく、HbA1c の設定が無くても横並びにできる
+            clsDataBase.getInstance().doSqlExec("update [mm50_m検査項目コード] set [XMLデータ型] = 'CO' where [項目コード] = '9N516000000000049'");
+            try
+            {
+                uc = merge(() => clsDataBase.getInstance().doSqlExec("delete from [mm60_登録_FKAC167_設定] where [項目コード] in ('3D045000001999902', '3D046000001999902')"), "FKAC131", "FKAC167");
+                assertCount(uc, 1, 1, 1);
+            }
+            finally
+            {
+                clsDataBase.getInstance().doSqlExec("update [mm50_m検査項目コード] set [XMLデータ型] = 'ST' where [項目コード] = '9N516000000000049'");
+            }
         }
 
         [Fact]
@@ -179,6 +191,14 @@ namespace mm60PlgSv連合会取り込み.Tests
         /// </summary>
         private static ucWrite merge(params string[] patterns)
         {
+            return merge(null, patterns);
+        }
+
+        /// <summary>
+        /// 取り込みの後、横並びの前に edit を行う
+        /// </summary>
+        private static ucWrite merge(Action edit, params string[] patterns)
+        {
             string sql = @"
                 delete from {monshin} where 問診_健診データ番号 in (select 健診_健診データ番号 from {kenshin} where 個人_整理用番号２ <> '{a}');
                 delete from {kenshin} where 個人_整理用番号２ <> '{a}';
@@ -189,6 +209,7 @@ namespace mm60PlgSv連合会取り込み.Tests
             TestEnv.resetDb().Dispose();
             string folder = TestEnv.copyExamples(patterns);
             import(folder);
+            edit?.Invoke();
 
             ucWrite uc = new ucWrite();
             uc.mmActive団体 = mm団体.getInstance(1);
