@@ -26,7 +26,7 @@ namespace mm60PlgSv連合会取り込み
             try
             {
                 this.doInit();
-                dataSaveDelegate token = this.getDelegateSaveProc();
+                dataSaveDelegate saveProc = this.getDelegateSaveProc();
                 clsDataBase.getInstance().BeginTran();
                 DataTable yokonarabiData = this.getYokonarabiData(this.DuplicateKbn);
                 proc.TotalCount = yokonarabiData.Rows.Count;
@@ -38,14 +38,14 @@ namespace mm60PlgSv連合会取り込み
                     proc.Count++;
                     if ((proc.Count % 10) == 1)
                     {
-                        proc.Message = string.Format("{0:#,0} / {1:#,0} 件目処理中・・・", proc.Count, proc.TotalCount);
+                        proc.Message = string.Format(PROC_STATUS_MESSAGE, proc.Count, proc.TotalCount);
                         base.OnProcessStatus(proc);
                     }
                     if (this.CancelFlg)
                     {
                         throw new Exception("中断しました");
                     }
-                    token(sql, row, sysdate);
+                    saveProc(sql, row, sysdate);
                 }
                 clsDataBase.getInstance().Commit();
                 proc.Message = string.Format("{0}（{1}秒かかりました）", string.Format("{0}が完了しました", "登録処理"), proc.TotalSeconds());
@@ -61,19 +61,19 @@ namespace mm60PlgSv連合会取り込み
 
         private void doInit()
         {
-            Dictionary<string, string> columnNameDic = this.getColumnNameDic("mm60_登録_横並び_登録用_v");
-            Dictionary<string, string>[] dictionaryArray1 = new Dictionary<string, string>[2];
-            dictionaryArray1[0] = this.getColumnNameDic(this.TblKenshin);
-            dictionaryArray1[1] = this.getColumnNameDic(this.TblMonshin);
-            this.columnInfo[0].Clear();
-            this.columnInfo[1].Clear();
+            Dictionary<string, string> columnNameDic = this.getColumnNameDic(clsConst.TABLE_YOKONARABI_SAVE_V);
+            Dictionary<string, string>[] tableColumnDics = new Dictionary<string, string>[2];
+            tableColumnDics[DataType.Kenshin] = this.getColumnNameDic(this.TblKenshin);
+            tableColumnDics[DataType.Monshin] = this.getColumnNameDic(this.TblMonshin);
+            this.columnInfo[DataType.Kenshin].Clear();
+            this.columnInfo[DataType.Monshin].Clear();
             foreach (KeyValuePair<string, string> pair in columnNameDic)
             {
-                for (int i = 0; i < dictionaryArray1.Length; i++)
+                for (int i = 0; i < tableColumnDics.Length; i++)
                 {
-                    if (dictionaryArray1[i].ContainsKey(pair.Key))
+                    if (tableColumnDics[i].ContainsKey(pair.Key))
                     {
-                        this.columnInfo[i].Add(pair.Key, dictionaryArray1[i][pair.Key]);
+                        this.columnInfo[i].Add(pair.Key, tableColumnDics[i][pair.Key]);
                     }
                 }
             }
@@ -97,7 +97,7 @@ namespace mm60PlgSv連合会取り込み
         }
 
         public bool isInsert() => 
-            this.DuplicateKbn.Equals("新規");
+            this.DuplicateKbn.Equals(DUP_INSERT);
 
         private dataSaveDelegate getDelegateSaveProc()
         {
@@ -110,16 +110,15 @@ namespace mm60PlgSv連合会取り込み
 
         private DataTable getYokonarabiData(string dupKbn)
         {
-            string sqlYokonarabiV_data = mm60PlgSv連合会取り込み.clsFunc.getSqlYokonarabiV_data(true);
-            sqlYokonarabiV_data = sqlYokonarabiV_data.Replace("{table}", "mm60_登録_横並び_登録用_v");
+            string sqlYokonarabiV_data = clsFunc.getSqlYokonarabiV_data(true);
+            sqlYokonarabiV_data = sqlYokonarabiV_data.Replace("{table}", clsConst.TABLE_YOKONARABI_SAVE_V);
             sqlYokonarabiV_data = sqlYokonarabiV_data.Replace("{where}", string.Format("[新規重複] = '{0}'", (dupKbn ?? "").Replace("'", "''")));
             return clsDataBase.getInstance().doSqlQuery(sqlYokonarabiV_data);
         }
 
         private SqlCommand createInsertCommand()
         {
-            string str = "";
-            str = str + this.getDeclare();
+            string str = this.getDeclare();
             str = str + this.getKenshinInsertSql();
             str = str + this.getKenshinCountUpdSql();
             str = str + this.getMonshinInsertSql();
@@ -128,8 +127,7 @@ namespace mm60PlgSv連合会取り込み
 
         private SqlCommand createUpdateCommand()
         {
-            string str = "";
-            str = str + this.getDeclare();
+            string str = this.getDeclare();
             str = str + this.getKenshinUpdateSql();
             str = str + this.getMonshinUpdateSql();
             str = str + this.getMonshinInsertSql();
@@ -138,51 +136,49 @@ namespace mm60PlgSv連合会取り込み
 
         private void doInsert(SqlCommand sql, DataRow row, string sysdate)
         {
-            Dictionary<string, KeyValuePair<string, string>> valucInfos = new Dictionary<string, KeyValuePair<string, string>>();
-            int num = 0;
-            num = 0;
-            foreach (KeyValuePair<string, string> pair in this.columnInfo[0])
+            Dictionary<string, KeyValuePair<string, string>> valueInfos = new Dictionary<string, KeyValuePair<string, string>>();
+            int idx = 0;
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Kenshin])
             {
-                valucInfos.Add(string.Format("kenshin_ins_column_{0:D2}", num), new KeyValuePair<string, string>(pair.Value, row[pair.Key].ToString()));
-                num++;
+                valueInfos.Add(string.Format(REPLACE_KENSHIN_VALUE_NAME, idx), new KeyValuePair<string, string>(pair.Value, row[pair.Key].ToString()));
+                idx++;
             }
-            num = 0;
-            foreach (KeyValuePair<string, string> pair2 in this.columnInfo[1])
+            idx = 0;
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Monshin])
             {
-                valucInfos.Add(string.Format("monshin_ins_column_{0:D2}", num), new KeyValuePair<string, string>(pair2.Value, row[pair2.Key].ToString()));
-                num++;
+                valueInfos.Add(string.Format(REPLACE_MONSHIN_VALUE_NAME, idx), new KeyValuePair<string, string>(pair.Value, row[pair.Key].ToString()));
+                idx++;
             }
-            valucInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
-            clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
+            valueInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
+            clsDataBase.getInstance().doExecuteQuery(sql, valueInfos);
         }
 
         private void doUpdate(SqlCommand sql, DataRow row, string sysdate)
         {
-            Dictionary<string, KeyValuePair<string, string>> valucInfos = new Dictionary<string, KeyValuePair<string, string>>();
-            int num = 0;
-            num = 0;
+            Dictionary<string, KeyValuePair<string, string>> valueInfos = new Dictionary<string, KeyValuePair<string, string>>();
+            int idx = 0;
             string oldValue = "";
             foreach (KeyValuePair<string, string> pair in this.DuplicateDic)
             {
                 oldValue = pair.Value.Replace("[", "").Replace("]", "");
-                valucInfos.Add(string.Format("kenshin_key_column_{0:D2}", num), new KeyValuePair<string, string>(this.columnInfo[0][oldValue], row[oldValue].ToString()));
-                num++;
+                valueInfos.Add(string.Format(REPLACE_KEY_KENSHIN_VALUE_NAME, idx), new KeyValuePair<string, string>(this.columnInfo[DataType.Kenshin][oldValue], row[oldValue].ToString()));
+                idx++;
             }
-            valucInfos.Add("jisshiDate", new KeyValuePair<string, string>("datetime", row["実施年月日"].ToString()));
-            num = 0;
-            foreach (KeyValuePair<string, string> pair2 in this.columnInfo[0])
+            valueInfos.Add("jisshiDate", new KeyValuePair<string, string>("datetime", row["実施年月日"].ToString()));
+            idx = 0;
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Kenshin])
             {
-                valucInfos.Add(string.Format("kenshin_ins_column_{0:D2}", num), new KeyValuePair<string, string>(pair2.Value, row[pair2.Key].ToString()));
-                num++;
+                valueInfos.Add(string.Format(REPLACE_KENSHIN_VALUE_NAME, idx), new KeyValuePair<string, string>(pair.Value, row[pair.Key].ToString()));
+                idx++;
             }
-            num = 0;
-            foreach (KeyValuePair<string, string> pair3 in this.columnInfo[1])
+            idx = 0;
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Monshin])
             {
-                valucInfos.Add(string.Format("monshin_ins_column_{0:D2}", num), new KeyValuePair<string, string>(pair3.Value, row[pair3.Key].ToString()));
-                num++;
+                valueInfos.Add(string.Format(REPLACE_MONSHIN_VALUE_NAME, idx), new KeyValuePair<string, string>(pair.Value, row[pair.Key].ToString()));
+                idx++;
             }
-            valucInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
-            clsDataBase.getInstance().doExecuteQuery(sql, valucInfos);
+            valueInfos.Add("sysdate", new KeyValuePair<string, string>("varchar", sysdate));
+            clsDataBase.getInstance().doExecuteQuery(sql, valueInfos);
         }
 
         private string getDeclare()
@@ -197,88 +193,87 @@ namespace mm60PlgSv連合会取り込み
         private string getKenshinInsertSql()
         {
             string str = "\r\n                INSERT INTO {tbl_kenshin}\r\n                    ([健診_作成日時],[健診_更新日時], {colNames})\r\n                    OUTPUT INSERTED.健診_健診データ番号\r\n                        INTO @MyTableVar\r\n                VALUES\r\n                    (@作成日時,@作成日時, {values});\r\n\r\n                SET @健診データ番号 = (\r\n                    SELECT  New健診データ番号\r\n                    FROM    @MyTableVar\r\n                );\r\n                DELETE FROM @MyTableVar;\r\n            ";
-            string str2 = "[" + string.Join("],\r\n[", Enumerable.ToArray<string>(this.columnInfo[0].Keys)) + "]";
-            List<string> list = new List<string>();
-            for (int i = 0; i < this.columnInfo[0].Count; i++)
+            string colNames = "[" + string.Join("],\r\n[", Enumerable.ToArray<string>(this.columnInfo[DataType.Kenshin].Keys)) + "]";
+            List<string> values = new List<string>();
+            for (int i = 0; i < this.columnInfo[DataType.Kenshin].Count; i++)
             {
-                list.Add("@" + string.Format("kenshin_ins_column_{0:D2}", i));
+                values.Add("@" + string.Format(REPLACE_KENSHIN_VALUE_NAME, i));
             }
             str = str.Replace("{tbl_kenshin}", this.TblKenshin);
-            str = str.Replace("{colNames}", str2);
-            return str.Replace("{values}", string.Join(",", list.ToArray()));
+            str = str.Replace("{colNames}", colNames);
+            return str.Replace("{values}", string.Join(",", values.ToArray()));
         }
 
         private string getKenshinCountUpdSql()
         {
             string str = "\r\n                UPDATE  {tbl_kenshin}\r\n                SET     [年度]=YEAR(DATEADD(month, -3, [実施年月日]))\r\n                WHERE   [健診_健診データ番号]=@健診データ番号;\r\n\r\n                SET @健診回数 = (\r\n                    SELECT  ISNULL(MAX(T2.[健診回数]), 0) + 1\r\n                    FROM    {tbl_kenshin} AS T1\r\n                        ,   {tbl_kenshin} AS T2\r\n                    WHERE   T1.[健診_健診データ番号] = @健診データ番号\r\n                    {kojin_info}\r\n                        AND T2.[年度] = T1.[年度]\r\n                        AND T2.[実施年月日] <> T1.[実施年月日]\r\n                );\r\n\r\n                UPDATE  {tbl_kenshin}\r\n                SET     [健診回数] = @健診回数\r\n                WHERE   [健診_健診データ番号] = @健診データ番号;\r\n            ";
-            string str2 = "";
+            string kojinInfo = "";
             foreach (KeyValuePair<string, string> pair in this.DuplicateDic)
             {
-                str2 = str2 + string.Format("                        AND T2.{0} = T1.{0}\r\n", pair.Value);
+                kojinInfo = kojinInfo + string.Format("                        AND T2.{0} = T1.{0}\r\n", pair.Value);
             }
-            str = str.Replace("{kojin_info}", str2);
+            str = str.Replace("{kojin_info}", kojinInfo);
             return str.Replace("{tbl_kenshin}", this.TblKenshin);
         }
 
         private string getMonshinInsertSql()
         {
             string str = "\r\n                INSERT INTO {tbl_monshin}\r\n                    ([問診_健診データ番号],[問診_作成日時],[問診_更新日時],{colNames})\r\n                (\r\n                    SELECT\r\n                        @健診データ番号,\r\n                        @作成日時,\r\n                        @作成日時,\r\n                        {values}\r\n                    FROM\r\n                        {table} T1\r\n                    INNER JOIN {tbl_kenshin} T2\r\n                    ON  T2.[実施年月日] = T1.[実施年月日]\r\n                    {kojin_info}\r\n                    WHERE\r\n                        T2.[健診_健診データ番号] = @健診データ番号\r\n                    AND @Upd健診データ番号 IS NULL\r\n                    AND ({where2})\r\n                )\r\n            ";
-            string str2 = "[" + string.Join("],\r\n[", Enumerable.ToArray<string>(this.columnInfo[1].Keys)) + "]";
-            string str3 = "T1.[" + string.Join("] IS NOT NULL\r\n OR T1.[", Enumerable.ToArray<string>(this.columnInfo[1].Keys)) + "] IS NOT NULL\r\n";
-            List<string> list = new List<string>();
-            for (int i = 0; i < this.columnInfo[1].Count; i++)
+            string colNames = "[" + string.Join("],\r\n[", Enumerable.ToArray<string>(this.columnInfo[DataType.Monshin].Keys)) + "]";
+            string where2 = "T1.[" + string.Join("] IS NOT NULL\r\n OR T1.[", Enumerable.ToArray<string>(this.columnInfo[DataType.Monshin].Keys)) + "] IS NOT NULL\r\n";
+            List<string> values = new List<string>();
+            for (int i = 0; i < this.columnInfo[DataType.Monshin].Count; i++)
             {
-                list.Add("@" + string.Format("monshin_ins_column_{0:D2}", i));
+                values.Add("@" + string.Format(REPLACE_MONSHIN_VALUE_NAME, i));
             }
-            string str4 = "";
+            string kojinInfo = "";
             foreach (KeyValuePair<string, string> pair in this.DuplicateDic)
             {
-                str4 = str4 + string.Format("                        AND T2.{0} = T1.{1}\r\n", pair.Value, pair.Value);
+                kojinInfo = kojinInfo + string.Format("                        AND T2.{0} = T1.{1}\r\n", pair.Value, pair.Value);
             }
             str = str.Replace("{tbl_monshin}", this.TblMonshin);
-            str = str.Replace("{colNames}", str2);
-            str = str.Replace("{values}", string.Join(",", list.ToArray()));
-            str = str.Replace("{table}", "mm60_登録_横並び_登録用_v");
+            str = str.Replace("{colNames}", colNames);
+            str = str.Replace("{values}", string.Join(",", values.ToArray()));
+            str = str.Replace("{table}", clsConst.TABLE_YOKONARABI_SAVE_V);
             str = str.Replace("{tbl_kenshin}", this.TblKenshin);
-            str = str.Replace("{kojin_info}", str4);
-            return str.Replace("{where2}", str3);
+            str = str.Replace("{kojin_info}", kojinInfo);
+            return str.Replace("{where2}", where2);
         }
 
         private string getKenshinUpdateSql()
         {
             string str = "\r\n                SET @健診データ番号 = (\r\n                    SELECT max(健診_健診データ番号) FROM {tbl_kenshin}\r\n                    WHERE  [実施年月日] = @jisshiDate AND \r\n                           {kojin_info}\r\n                );\r\n\r\n                UPDATE  {tbl_kenshin}\r\n                SET     [健診_更新日時]=@更新日時,{values}\r\n                WHERE   [健診_健診データ番号] = @健診データ番号;\r\n            ";
-            int num = 0;
-            num = 0;
-            List<string> collection = new List<string>();
+            int idx = 0;
+            List<string> kojinInfo = new List<string>();
             foreach (KeyValuePair<string, string> pair in this.DuplicateDic)
             {
-                collection.Add(string.Format("{0} = @{1}\r\n", pair.Value, string.Format("kenshin_key_column_{0:D2}", num)));
-                num++;
+                kojinInfo.Add(string.Format("{0} = @{1}\r\n", pair.Value, string.Format(REPLACE_KEY_KENSHIN_VALUE_NAME, idx)));
+                idx++;
             }
-            num = 0;
-            List<string> list2 = new List<string>();
-            foreach (KeyValuePair<string, string> pair2 in this.columnInfo[0])
+            idx = 0;
+            List<string> values = new List<string>();
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Kenshin])
             {
-                list2.Add(string.Format("[{0}] = @{1}\r\n", pair2.Key, string.Format("kenshin_ins_column_{0:D2}", num)));
-                num++;
+                values.Add(string.Format("[{0}] = @{1}\r\n", pair.Key, string.Format(REPLACE_KENSHIN_VALUE_NAME, idx)));
+                idx++;
             }
             str = str.Replace("{tbl_kenshin}", this.TblKenshin);
-            str = str.Replace("{kojin_info}", string.Join(" AND ", collection.ToArray()));
-            return str.Replace("{values}", string.Join(",", list2.ToArray()));
+            str = str.Replace("{kojin_info}", string.Join(" AND ", kojinInfo.ToArray()));
+            return str.Replace("{values}", string.Join(",", values.ToArray()));
         }
 
         private string getMonshinUpdateSql()
         {
             string str = "\r\n                UPDATE  {tbl_monshin}\r\n                SET     [問診_更新日時]=@更新日時,{values}\r\n                OUTPUT  INSERTED.問診_健診データ番号 INTO @MyTableVar\r\n                WHERE   [問診_健診データ番号] = @健診データ番号;\r\n\r\n                SET @Upd健診データ番号 = (\r\n                    SELECT  健診データ番号\r\n                    FROM    @MyTableVar\r\n                );\r\n\r\n                DELETE FROM @MyTableVar;\r\n            ";
-            int num = 0;
-            List<string> list = new List<string>();
-            foreach (KeyValuePair<string, string> pair in this.columnInfo[1])
+            int idx = 0;
+            List<string> values = new List<string>();
+            foreach (KeyValuePair<string, string> pair in this.columnInfo[DataType.Monshin])
             {
-                list.Add(string.Format("[{0}] = @{1}\r\n", pair.Key, string.Format("monshin_ins_column_{0:D2}", num)));
-                num++;
+                values.Add(string.Format("[{0}] = @{1}\r\n", pair.Key, string.Format(REPLACE_MONSHIN_VALUE_NAME, idx)));
+                idx++;
             }
             str = str.Replace("{tbl_monshin}", this.TblMonshin);
-            return str.Replace("{values}", string.Join(",", list.ToArray()));
+            return str.Replace("{values}", string.Join(",", values.ToArray()));
         }
 
         private class DataType
