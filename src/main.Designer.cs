@@ -32,17 +32,17 @@ namespace mm60PlgSv連合会取り込み
             this.labelタイトル = new System.Windows.Forms.Label();
             this.panelLeft = new System.Windows.Forms.Panel();
             this.labelVersion = new System.Windows.Forms.Label();
-            this.label7 = new System.Windows.Forms.Label();
+            this.label団体名 = new System.Windows.Forms.Label();
             this.label団体 = new System.Windows.Forms.Label();
             this.ucHelp1 = new mm50toolbox.ucHelp();
             this.lblMainMessage = new System.Windows.Forms.Label();
-            this.checkBox1 = new System.Windows.Forms.CheckBox();
-            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.chkAllowReset = new System.Windows.Forms.CheckBox();
+            this.lnkReset = new System.Windows.Forms.LinkLabel();
             this.ucWrite = new mm60PlgSv連合会取り込み.ucWrite();
             this.ucRead = new mm60PlgSv連合会取り込み.ucRead();
             this.cmdBack = new System.Windows.Forms.Button();
             this.cmdNext = new System.Windows.Forms.Button();
-            this.label5 = new System.Windows.Forms.Label();
+            this.labelIcon = new System.Windows.Forms.Label();
             this.panelLeft.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -73,7 +73,7 @@ namespace mm60PlgSv連合会取り込み
                         | System.Windows.Forms.AnchorStyles.Left)));
             this.panelLeft.BackColor = System.Drawing.SystemColors.ActiveCaption;
             this.panelLeft.Controls.Add(this.labelVersion);
-            this.panelLeft.Controls.Add(this.label7);
+            this.panelLeft.Controls.Add(this.label団体名);
             this.panelLeft.Location = new System.Drawing.Point(0, 88);
             this.panelLeft.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
             this.panelLeft.Name = "panelLeft";
@@ -90,15 +90,15 @@ namespace mm60PlgSv連合会取り込み
             this.labelVersion.TabIndex = 73;
             this.labelVersion.Text = "0.0.0.0";
             // 
-            // label7
+            // label団体名
             // 
-            this.label7.AutoSize = true;
-            this.label7.Location = new System.Drawing.Point(0, 0);
-            this.label7.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.label7.Name = "label7";
-            this.label7.Size = new System.Drawing.Size(54, 19);
-            this.label7.TabIndex = 46;
-            this.label7.Text = "団体名";
+            this.label団体名.AutoSize = true;
+            this.label団体名.Location = new System.Drawing.Point(0, 0);
+            this.label団体名.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.label団体名.Name = "label団体名";
+            this.label団体名.Size = new System.Drawing.Size(54, 19);
+            this.label団体名.TabIndex = 46;
+            this.label団体名.Text = "団体名";
             // 
             // label団体
             // 
@@ -132,28 +132,28 @@ namespace mm60PlgSv連合会取り込み
             this.lblMainMessage.Size = new System.Drawing.Size(0, 19);
             this.lblMainMessage.TabIndex = 87;
             // 
-            // checkBox1
+            // chkAllowReset
             // 
-            this.checkBox1.AutoSize = true;
-            this.checkBox1.Location = new System.Drawing.Point(168, 536);
-            this.checkBox1.Name = "checkBox1";
-            this.checkBox1.Size = new System.Drawing.Size(58, 23);
-            this.checkBox1.TabIndex = 74;
-            this.checkBox1.Text = "許可";
-            this.checkBox1.UseVisualStyleBackColor = true;
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+            this.chkAllowReset.AutoSize = true;
+            this.chkAllowReset.Location = new System.Drawing.Point(168, 536);
+            this.chkAllowReset.Name = "chkAllowReset";
+            this.chkAllowReset.Size = new System.Drawing.Size(58, 23);
+            this.chkAllowReset.TabIndex = 74;
+            this.chkAllowReset.Text = "許可";
+            this.chkAllowReset.UseVisualStyleBackColor = true;
+            this.chkAllowReset.CheckedChanged += new System.EventHandler(this.chkAllowReset_CheckedChanged);
             // 
-            // linkLabel1
+            // lnkReset
             // 
-            this.linkLabel1.AutoSize = true;
-            this.linkLabel1.Enabled = false;
-            this.linkLabel1.Location = new System.Drawing.Point(88, 536);
-            this.linkLabel1.Name = "linkLabel1";
-            this.linkLabel1.Size = new System.Drawing.Size(79, 19);
-            this.linkLabel1.TabIndex = 126;
-            this.linkLabel1.TabStop = true;
-            this.linkLabel1.Text = "初期に戻す";
-            this.linkLabel1.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.lnkReset.AutoSize = true;
+            this.lnkReset.Enabled = false;
+            this.lnkReset.Location = new System.Drawing.Point(88, 536);
+            this.lnkReset.Name = "lnkReset";
+            this.lnkReset.Size = new System.Drawing.Size(79, 19);
+            this.lnkReset.TabIndex = 126;
+            this.lnkReset.TabStop = true;
+            this.lnkReset.Text = "初期に戻す";
+            this.lnkReset.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.lnkReset_LinkClicked);
             // 
             // ucWrite
             // 
@@ -199,29 +199,29 @@ namespace mm60PlgSv連合会取り込み
             this.cmdNext.UseVisualStyleBackColor = true;
             this.cmdNext.Click += new System.EventHandler(this.cmdNext_Click);
             // 
-            // label5
+            // labelIcon
             // 
-            this.label5.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(224)))), ((int)(((byte)(192)))));
-            this.label5.Font = new System.Drawing.Font("MS UI Gothic", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
-            this.label5.Image = global::mm60PlgSv連合会取り込み.Properties.Resources.Workflow_32xLG;
-            this.label5.Location = new System.Drawing.Point(0, 0);
-            this.label5.Name = "label5";
-            this.label5.Size = new System.Drawing.Size(80, 80);
-            this.label5.TabIndex = 86;
-            this.label5.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.labelIcon.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(224)))), ((int)(((byte)(192)))));
+            this.labelIcon.Font = new System.Drawing.Font("MS UI Gothic", 36F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
+            this.labelIcon.Image = global::mm60PlgSv連合会取り込み.Properties.Resources.Workflow_32xLG;
+            this.labelIcon.Location = new System.Drawing.Point(0, 0);
+            this.labelIcon.Name = "labelIcon";
+            this.labelIcon.Size = new System.Drawing.Size(80, 80);
+            this.labelIcon.TabIndex = 86;
+            this.labelIcon.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // FormMain
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 19F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(784, 561);
-            this.Controls.Add(this.checkBox1);
-            this.Controls.Add(this.linkLabel1);
+            this.Controls.Add(this.chkAllowReset);
+            this.Controls.Add(this.lnkReset);
             this.Controls.Add(this.lblMainMessage);
             this.Controls.Add(this.cmdBack);
             this.Controls.Add(this.ucWrite);
             this.Controls.Add(this.cmdNext);
-            this.Controls.Add(this.label5);
+            this.Controls.Add(this.labelIcon);
             this.Controls.Add(this.ucHelp1);
             this.Controls.Add(this.label団体);
             this.Controls.Add(this.label説明);
@@ -248,17 +248,17 @@ namespace mm60PlgSv連合会取り込み
         private System.Windows.Forms.Label label説明;
         private System.Windows.Forms.Label labelタイトル;
         private System.Windows.Forms.Panel panelLeft;
-        private System.Windows.Forms.Label label7;
+        private System.Windows.Forms.Label label団体名;
         private System.Windows.Forms.Label label団体;
         private mm50toolbox.ucHelp ucHelp1;
         private System.Windows.Forms.Label labelVersion;
-        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label labelIcon;
         private System.Windows.Forms.Button cmdNext;
         private ucRead ucRead;
         private ucWrite ucWrite;
         private System.Windows.Forms.Button cmdBack;
         private System.Windows.Forms.Label lblMainMessage;
-        private System.Windows.Forms.CheckBox checkBox1;
-        private System.Windows.Forms.LinkLabel linkLabel1;
+        private System.Windows.Forms.CheckBox chkAllowReset;
+        private System.Windows.Forms.LinkLabel lnkReset;
     }
 }

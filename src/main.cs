@@ -93,19 +93,19 @@ namespace mm60PlgSv連合会取り込み
         {
             try
             {
-                clsDataAccess.doCreateTable("mm60_登録_FKAC131", clsCreateTable.getFKAC131TableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_FKAC163", clsCreateTable.getFKAC163TableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_FKAC164", clsCreateTable.getFKAC164TableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_TKAB051", clsCreateTable.getTKAB051TableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_TKAB061", clsCreateTable.getTKAB061TableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_ログ読み込み", clsCreateTable.getLogTableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_設定ファイル", clsCreateTable.getSettingTableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_設定割当", clsCreateTable.getSettingMapTableSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_健診結果_v", clsCreateTable.getKenshinKKViewSql(), false);
-                clsDataAccess.doCreateTable("mm60_登録_FKAC167_設定", clsCreateTable.getFKAC167SettingTableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_FKAC131, clsCreateTable.getFKAC131TableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_FKAC163, clsCreateTable.getFKAC163TableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_FKAC164, clsCreateTable.getFKAC164TableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_TKAB051, clsCreateTable.getTKAB051TableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_TKAB061, clsCreateTable.getTKAB061TableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_LOG, clsCreateTable.getLogTableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_SETTING, clsCreateTable.getSettingTableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_SETTING_MAP, clsCreateTable.getSettingMapTableSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_KENSHIN_KK_V, clsCreateTable.getKenshinKKViewSql(), false);
+                clsDataAccess.doCreateTable(clsConst.TABLE_FKAC167_SETTING, clsCreateTable.getFKAC167SettingTableSql(), false);
 
-                clsDataAccess.replaceProcedure("mm和暦変換", clsCreateTable.getWarekiChangeSql());
-                clsDataAccess.replaceProcedure("mmゼロ埋め", clsCreateTable.getZeroPaddingSql());
+                clsDataAccess.replaceProcedure(clsConst.SP_WAREKI_CHANGE, clsCreateTable.getWarekiChangeSql());
+                clsDataAccess.replaceProcedure(clsConst.SP_ZERO_PADDING, clsCreateTable.getZeroPaddingSql());
 
             }
             catch (Exception ex)
@@ -130,7 +130,7 @@ namespace mm60PlgSv連合会取り込み
             try
             {
                 // エラーがある場合は、次へに処理を行わさせない
-                if (clsFunc.existsError(6) || clsFunc.existsError(5) || clsFunc.existsError(4))
+                if (clsFunc.existsError(6) || clsFunc.existsError(5) || clsFunc.existsError(StatusBit.Error))
                 {
                     this.ucRead.selectErrorRow(5);
                     MessageBox.Show(string.Format("エラーがある為[{0}]処理は行えません{1}先にエラーを解決してください", cmdNext.Text, "\r\n"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -138,9 +138,9 @@ namespace mm60PlgSv連合会取り込み
                 }
 
                 // 未取り込みのデータが存在する場合もダメ
-                if (clsFunc.existsError(0))
+                if (clsFunc.existsError(StatusBit.Start))
                 {
-                    this.ucRead.selectErrorRow(0);
+                    this.ucRead.selectErrorRow(StatusBit.Start);
                     MessageBox.Show(string.Format("未取り込みのデータが存在する為、[{0}]処理が行えません{1}先に[取り込み]を行ってください。", cmdNext.Text, "\r\n"), this.Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
                 }
@@ -190,7 +190,7 @@ namespace mm60PlgSv連合会取り込み
                 return;
             }
 
-            DialogResult result = MessageBox.Show(string.Format("{0}を終了してもよろしいですか？", this.Text), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
+            DialogResult result = MessageBox.Show(string.Format(clsConst.MSG_APP_CLOSE, this.Text), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1);
 
             if (result != DialogResult.Yes)
             {
@@ -217,12 +217,12 @@ namespace mm60PlgSv連合会取り込み
             // ここで行わないとT/F判定他処理が行えない
             DataTable dt = clsDataAccess.getDataTypeCount();
 
-            int cntK = clsFunc.getDataTypeCount("FKAC131", dt);
+            int cntFkac131 = clsFunc.getDataTypeCount(clsConst.CSV_TYPE_FKAC131, dt);
 
-            int cntT061 = clsFunc.getDataTypeCount("FKAC163", dt);
-            int cntT067 = clsFunc.getDataTypeCount("FKAC167", dt);
+            int cntFkac163 = clsFunc.getDataTypeCount(clsConst.CSV_TYPE_FKAC163, dt);
+            int cntFkac167 = clsFunc.getDataTypeCount(clsConst.CSV_TYPE_FKAC167, dt);
 
-            return (cntK > 0 && (cntT061 > 0 || cntT067 > 0));
+            return (cntFkac131 > 0 && (cntFkac163 > 0 || cntFkac167 > 0));
 
         }
 
@@ -238,12 +238,12 @@ namespace mm60PlgSv連合会取り込み
 
         #endregion
 
-        private void checkBox1_CheckedChanged(object sender, EventArgs e)
+        private void chkAllowReset_CheckedChanged(object sender, EventArgs e)
         {
-            this.linkLabel1.Enabled = this.checkBox1.Checked;
+            this.lnkReset.Enabled = this.chkAllowReset.Checked;
         }
 
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void lnkReset_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             DialogResult result = MessageBox.Show(string.Format("全ての処理を終了して、初期状態に戻しますか？{1}初期に戻した場合は、画面も閉じられます", this.Text, "\r\n"), this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2);
 
@@ -286,24 +286,24 @@ namespace mm60PlgSv連合会取り込み
                  Properties.Settings.Default.Save();
 
                 // テーブル削除
-                clsDataAccess.dropTable("mm60_登録_FKAC131");
-                clsDataAccess.dropTable("mm60_登録_FKAC163");
-                clsDataAccess.dropTable("mm60_登録_FKAC164");
-                clsDataAccess.dropTable("mm60_登録_TKAB051");
-                clsDataAccess.dropTable("mm60_登録_TKAB061");
-                clsDataAccess.dropTable("mm60_登録_FKAC167");
-                clsDataAccess.dropTable("mm60_登録_FKAC167_設定");
-                clsDataAccess.dropTable("mm60_登録_ログ読み込み");
-                clsDataAccess.dropTable("mm60_登録_設定ファイル");
-                clsDataAccess.dropTable("mm60_登録_設定割当");
+                clsDataAccess.dropTable(clsConst.TABLE_FKAC131);
+                clsDataAccess.dropTable(clsConst.TABLE_FKAC163);
+                clsDataAccess.dropTable(clsConst.TABLE_FKAC164);
+                clsDataAccess.dropTable(clsConst.TABLE_TKAB051);
+                clsDataAccess.dropTable(clsConst.TABLE_TKAB061);
+                clsDataAccess.dropTable(clsConst.TABLE_FKAC167);
+                clsDataAccess.dropTable(clsConst.TABLE_FKAC167_SETTING);
+                clsDataAccess.dropTable(clsConst.TABLE_LOG);
+                clsDataAccess.dropTable(clsConst.TABLE_SETTING);
+                clsDataAccess.dropTable(clsConst.TABLE_SETTING_MAP);
 
                 // 一時テーブル削除
-                clsDataAccess.dropTable("mm60_登録_横並び");
-                clsDataAccess.dropView("mm60_登録_横並び_登録用_v");
-                clsDataAccess.dropView("mm60_登録_横並び_表示用_v");
-                clsDataAccess.dropView("mm60_登録_健診結果_v");
-                clsDataAccess.dropProcedure("mm和暦変換");
-                clsDataAccess.dropProcedure("mmゼロ埋め");
+                clsDataAccess.dropTable(clsConst.TABLE_YOKONARABI);
+                clsDataAccess.dropView(clsConst.TABLE_YOKONARABI_SAVE_V);
+                clsDataAccess.dropView(clsConst.TABLE_YOKONARABI_VIEW_V);
+                clsDataAccess.dropView(clsConst.TABLE_KENSHIN_KK_V);
+                clsDataAccess.dropProcedure(clsConst.SP_WAREKI_CHANGE);
+                clsDataAccess.dropProcedure(clsConst.SP_ZERO_PADDING);
 
         }
     }
