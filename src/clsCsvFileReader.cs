@@ -62,17 +62,17 @@ namespace mm60PlgSv連合会取り込み
             {
                 FullName = fullName;
                 ExistsFile = false;
-                ErrorMessage = "ファイルが削除されています";
+                ErrorMessage = clsConst.ERR_MSG_CSV_DELETE;
 
                 readDb(true);
 
-                if ((clsFunc.isStatus(Status, 1))||(clsFunc.isStatus(Status, 2)))
+                if ((clsFunc.isStatus(Status, StatusBit.FileLoad))||(clsFunc.isStatus(Status, StatusBit.Yokonarabi)))
                 {
                     Header.CreateDate = CreateDate;
                     Footer.LineSize = LineSize;
                 }
                 
-                Status |= 4;
+                Status |= StatusBit.Error;
             }
         }
 
@@ -99,7 +99,7 @@ namespace mm60PlgSv連合会取り込み
             }
             catch (Exception e)
             {
-                ErrorMessage = "ファイルの形式が連合会と一致しません";
+                ErrorMessage = clsConst.ERR_MSG_CSV_FILE_FORMAT;
                 ErrorField = "ヘッダ 、フッダ";
                 ErrorColNum = "0";
                 
@@ -114,18 +114,18 @@ namespace mm60PlgSv連合会取り込み
             
             FullName = file.FullName;
             Name = file.Name;
-            string[] strs = Name.Split('_');
-            if (strs.Count() != 4)
+            string[] nameParts = Name.Split('_');
+            if (nameParts.Count() != clsConst.CSV_FILE_NAME_FIELD_SIZE)
             {
-                ErrorMessage = "ファイルの形式が連合会と一致しません";
+                ErrorMessage = clsConst.ERR_MSG_CSV_FILE_FORMAT;
                 ErrorField = "明細行";
                 ErrorColNum = "1";
                 
                 return;
             }
 
-            Hokenja = strs[0];
-            FileType = strs[1];
+            Hokenja = nameParts[0];
+            FileType = nameParts[1];
         }
 
         
@@ -137,24 +137,24 @@ namespace mm60PlgSv連合会取り込み
             {
                 Header.setHeaderInfo(reader.ReadFields());
 
-                string[] strs = reader.ReadFields();
+                string[] titles = reader.ReadFields();
 
-                string strFields = string.Join(",", strs);
-                if ("FKAC131".Equals(FileType) && !FKAC131HEADER.Equals(strFields)
-                 || "FKAC163".Equals(FileType) && !FKAC163HEADER.Equals(strFields) && !FKAC163HEADER2.Equals(strFields)
-                 || "FKAC164".Equals(FileType) && !FKAC163HEADER.Equals(strFields) && !FKAC163HEADER2.Equals(strFields)
-                 || "FKAC167".Equals(FileType) && !FKAC167HEADER.Equals(strFields)
-                 || (("TKAB051".Equals(FileType) || "TKAB052".Equals(FileType) || "TKAB061".Equals(FileType) || "TKAB062".Equals(FileType)) && !TKAB051HEADER.Equals(strFields))
+                string strFields = string.Join(",", titles);
+                if (clsConst.CSV_TYPE_FKAC131.Equals(FileType) && !FKAC131HEADER.Equals(strFields)
+                 || clsConst.CSV_TYPE_FKAC163.Equals(FileType) && !FKAC163HEADER.Equals(strFields) && !FKAC163HEADER2.Equals(strFields)
+                 || clsConst.CSV_TYPE_FKAC164.Equals(FileType) && !FKAC163HEADER.Equals(strFields) && !FKAC163HEADER2.Equals(strFields)
+                 || clsConst.CSV_TYPE_FKAC167.Equals(FileType) && !FKAC167HEADER.Equals(strFields)
+                 || ((clsConst.CSV_TYPE_TKAB051.Equals(FileType) || clsConst.CSV_TYPE_TKAB052.Equals(FileType) || clsConst.CSV_TYPE_TKAB061.Equals(FileType) || clsConst.CSV_TYPE_TKAB062.Equals(FileType)) && !TKAB051HEADER.Equals(strFields))
                     )
                 {
                     throw new Exception();
                 }
 
-                Header.setTitles(strs);
+                Header.setTitles(titles);
             }
             catch (Exception)
             {
-                ErrorMessage = "ファイルの形式が連合会と一致しません";
+                ErrorMessage = clsConst.ERR_MSG_CSV_HEADER;
                 ErrorField = "ヘッダ";
                 ErrorColNum = "0";
                 
@@ -168,14 +168,14 @@ namespace mm60PlgSv連合会取り込み
             bool ret = false;
             if (!Header.DataType.Equals(FileType))
             {
-                ErrorMessage = String.Format("{0}が一致しません", "データ種別");
+                ErrorMessage = String.Format(clsConst.ERR_MSG_CSV_UNMATCH_DATA, "データ種別");
                 ErrorField = "データ種別";
                 ErrorColNum = "2";
                 ErrorValue = Header.DataType;
                 
             } else if (!clsFunc.getHokenjaNo(Header.Hokenja).Equals(clsFunc.getHokenjaNo(Hokenja)))
             {
-                ErrorMessage = String.Format("{0}が一致しません", "保険者番号");
+                ErrorMessage = String.Format(clsConst.ERR_MSG_CSV_UNMATCH_DATA, "保険者番号");
                 ErrorField = "保険者番号";
                 ErrorColNum = "1";
                 ErrorValue = Header.Hokenja;
@@ -204,32 +204,32 @@ namespace mm60PlgSv連合会取り込み
             {
                 return null;
             }
-            string[] strs = reader.ReadFields();
+            string[] fields = reader.ReadFields();
             
-            if (!"".Equals(strs[0]))
+            if (!"".Equals(fields[0]))
             {
-                if (strs.Count(s => !"".Equals(s)) == 1)
+                if (fields.Count(s => !"".Equals(s)) == 1)
                 {
                     return null;
                 }
             }
 
 
-            if (strs.Length > Header.Titles.Length)
+            if (fields.Length > Header.Titles.Length)
             {
                 
-                throw new Exception("ヘッダとデータが一致していません。"
-                                    + string.Format("({0}列と{1}列)", Header.Titles.Length, strs.Length));
+                throw new Exception(clsConst.ERR_MSG_CSV_DATA
+                                    + string.Format("({0}列と{1}列)", Header.Titles.Length, fields.Length));
             }
 
             Dictionary<string, string> data = new Dictionary<string, string>();
 
-            for (int i = 0; i < strs.Length; i++)
+            for (int i = 0; i < fields.Length; i++)
             {
                 if ("個人番号".Equals(Header.Titles[i])){
-                    data.Add(Header.Titles[i], clsFunc.getHankakuZeroTrim(strs[i]));    
+                    data.Add(Header.Titles[i], clsFunc.getHankakuZeroTrim(fields[i]));    
                 } else {
-                    data.Add(Header.Titles[i], strs[i]);
+                    data.Add(Header.Titles[i], fields[i]);
                 }
             }
 
@@ -321,7 +321,7 @@ namespace mm60PlgSv連合会取り込み
 
             DateTime createDate = Header.CreateDate;
 
-            if (clsFunc.isStatus(status, 4))
+            if (clsFunc.isStatus(status, StatusBit.Error))
             {
                 createDate = DateTime.Now;
             }
@@ -408,13 +408,13 @@ namespace mm60PlgSv連合会取り込み
 
             if (connectFlg)
             {
-                using (SqlDataReader reader = clsDataBase.getInstance().createCommand(sql).ExecuteReader())
+                using (SqlDataReader dataReader = clsDataBase.getInstance().createCommand(sql).ExecuteReader())
                 {
-                    while (reader.Read())
+                    while (dataReader.Read())
                     {
-                        recordCount = reader.GetInt32(0) + 1;
+                        recordCount = dataReader.GetInt32(0) + 1;
                     }
-                    reader.Close();
+                    dataReader.Close();
                 }
             }
             else

@@ -23,13 +23,13 @@ namespace mm60PlgSv連合会取り込み
             }
         }
 
-        clsDataTypeValidatorFactory validatFactory;
+        clsDataTypeValidatorFactory validatorFactory;
 
         public override void doRun()
         {
 
             tblSetting = clsDataAccess.getDataSettingAndErrorCount();
-            validatFactory = clsDataTypeValidatorFactory.getInstance();  
+            validatorFactory = clsDataTypeValidatorFactory.getInstance();  
             
             clsProgressEvent evt = new clsProgressEvent();
             evt.TotalCount = 1;
@@ -39,12 +39,12 @@ namespace mm60PlgSv連合会取り込み
 
             if (CancelFlg)
             {
-                evt.Message = String.Format("{0}しました", "中断");
+                evt.Message = clsConst.MSG_PROGRESS_CANCEL;
             }
             else
             {
                 evt.Message = String.Format("{0}（{1}秒かかりました）",
-                                            String.Format("{0}が完了しました", "取り込み処理"),
+                                            String.Format(clsConst.MSG_PROGRESS_END, "取り込み処理"),
                                             evt.TotalSeconds());
             }
             OnProcessEnd(evt);
@@ -94,7 +94,7 @@ namespace mm60PlgSv連合会取り込み
         }
 
         
-        bool saveFile2Table(clsCsvFileReader reader, int dataTypeIdx)
+        bool saveFile2Table(clsCsvFileReader reader, int readerIdx)
         {
 
             reader.readHeader();
@@ -109,7 +109,7 @@ namespace mm60PlgSv連合会取り込み
 
                 clsDataBase.getInstance().BeginTran();
                 
-                reader.Status = 1;
+                reader.Status = StatusBit.FileLoad;
                 saveSetting(reader);
 
                 SqlCommand dataCommand = clsDataBase.getInstance().createCommand(getDataType2Sql(reader));
@@ -141,7 +141,7 @@ namespace mm60PlgSv連合会取り込み
                             break;
                         }
                         
-                        dataValidator = validatFactory.getDataTypeValidator(reader.Header.DataType);
+                        dataValidator = validatorFactory.getDataTypeValidator(reader.Header.DataType);
                         
                         if (!dataValidator.hasValidate(reader.Header, readData))
                         {
@@ -162,7 +162,7 @@ namespace mm60PlgSv連合会取り込み
                         continue;
                     }
 
-                    if (processCount%500 == 1)
+                    if (processCount%clsConst.PROGRESS_SHOW_COUNT == 1)
                     {
                         evt.Message = createMessage(reader, processCount);
                         evt.FileKey = "";
@@ -174,7 +174,7 @@ namespace mm60PlgSv連合会取り込み
 
                 if (processCount-1 != reader.Footer.LineSize)
                 {
-                    clsFunc.saveLogErrorMessage(reader.FileKey, 0, "実データ件数とフッタのデータ件数が一致しないか、または、エラーで読み込めない行がありました");
+                    clsFunc.saveLogErrorMessage(reader.FileKey, 0, clsConst.ERR_MSG_CSV_DATA_COUNT);
                     reader.Status = 5;
                     saveSetting(reader);
                 }
@@ -224,12 +224,12 @@ namespace mm60PlgSv連合会取り込み
 
         string getDataType2Sql(clsCsvFileReader reader)
         {
-            string[] fieldName = (string[])reader.Header.Titles.Clone();
-            for (int i = 0; i < fieldName.Length; i++)
+            string[] paramNames = (string[])reader.Header.Titles.Clone();
+            for (int i = 0; i < paramNames.Length; i++)
             {
-                fieldName[i] = "@field" + i;
+                paramNames[i] = "@field" + i;
             }
-            string values = string.Join(",", fieldName);
+            string values = string.Join(",", paramNames);
             
             string sql = @"insert into [{table}] ({fields}) values ({values})";
 
@@ -247,7 +247,7 @@ namespace mm60PlgSv連合会取り込み
         /// </summary>
         void createFKAC167Table()
         {
-            List<clsCsvFileReader> readerList = dataDic["FKAC167"];
+            List<clsCsvFileReader> readerList = dataDic[clsConst.CSV_TYPE_FKAC167];
 
             //167が存在しない
             if (readerList.Count() <= 0)
@@ -256,7 +256,7 @@ namespace mm60PlgSv連合会取り込み
             }
 
             //mm60_登録_FKAC167が既に存在する
-            if (clsDataAccess.existsTable("mm60_登録_FKAC167"))
+            if (clsDataAccess.existsTable(clsConst.TABLE_FKAC167))
             {
                 return;
             }
@@ -279,12 +279,10 @@ namespace mm60PlgSv連合会取り込み
         string createMessage(clsCsvFileReader reader, long count)
         {
             int fileCount = 0;
-            string message;
 
             if (reader == null)
             {
-                message = String.Format("{0:#,0}/{1:#,0}　{2:#,0}件目処理中", fileCount, TotalFileCount, count);
-                return message;
+                return String.Format(clsConst.MSG_PROGRESS_READ, fileCount, TotalFileCount, count);
             }
 
             foreach (string key in dataDic.Keys)
@@ -294,8 +292,7 @@ namespace mm60PlgSv連合会取り込み
                     fileCount++;
                     if (fileReader.FullName.Equals(reader.FullName))
                     {
-                        message = String.Format("{0:#,0}/{1:#,0}　{2:#,0}件目処理中", fileCount, TotalFileCount, count);
-                        return message;
+                        return String.Format(clsConst.MSG_PROGRESS_READ, fileCount, TotalFileCount, count);
                     }
                 }
             }
