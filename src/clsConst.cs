@@ -145,16 +145,16 @@ namespace mm60PlgSv連合会取り込み
 
         private static string[] CreateSettingMapData()
         {
-            List<string> list = new List<string>();
+            List<string> colNames = new List<string>();
             for (int i = 1; i <= 20; i++)
             {
-                list.Add(string.Format("健診_備考{0}", Strings.StrConv(i.ToString(), VbStrConv.Wide, 0)));
+                colNames.Add(string.Format("健診_備考{0}", Strings.StrConv(i.ToString(), VbStrConv.Wide, 0)));
             }
             for (int i = 1; i <= 3; i++)
             {
-                list.Add(string.Format("個人_分類{0}", Strings.StrConv(i.ToString(), VbStrConv.Wide, 0)));
+                colNames.Add(string.Format("個人_分類{0}", Strings.StrConv(i.ToString(), VbStrConv.Wide, 0)));
             }
-            return list.ToArray();
+            return colNames.ToArray();
         }
 
         #endregion

@@ -929,7 +929,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns>mm60PlgSv連合会取込のための健診結果ビュー作成用SQL</returns>
         public static string getKenshinKKViewSql()
         {
-            string ret = @"
+            return @"
                 create view mm60_登録_健診結果_v 
                 as
                 select
@@ -949,7 +949,6 @@ namespace mm60PlgSv連合会取り込み
                  select データ管理番号１,健診実施年月日,検査項目コード,測定不可能区分コード,結果情報タイプ,測定値,検査結果コード,[実施理由・所見] from mm60_登録_FKAC164 where 実施未実施区分コード = 0
                 ) t0
             ";
-            return ret;
         }
         /// <summary>
         /// mm60PlgSv連合会取込のための和暦変換関数を作るSQLを取得する
@@ -957,7 +956,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns>mm60PlgSv連合会取込のための和暦変換関数を作るSQL</returns>
         public static string getWarekiChangeSql()
         {
-            string ret = @"
+            return @"
                 create function mm和暦変換(@wareki varchar, @rzdate int)
                 returns datetime
                 as
@@ -988,7 +987,6 @@ namespace mm60PlgSv連合会取り込み
                   + '/' + cast(@d as varchar) as datetime)
                 end
             ";
-            return ret;
         }
         /// <summary>
         /// mm60PlgSv連合会取込のためのゼロ埋め関数を作るSQLを取得する
@@ -996,7 +994,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns>mm60PlgSv連合会取込のためのゼロ埋め関数を作るSQL</returns>
         public static string getZeroPaddingSql()
         {
-            string ret = @"
+            return @"
                 create function mmゼロ埋め(@str varchar(256), @n int) returns varchar(256)
                 as
                 begin
@@ -1006,7 +1004,6 @@ namespace mm60PlgSv連合会取り込み
                  end;
                 end
             ";
-            return ret;
         }
     }
 }

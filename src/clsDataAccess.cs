@@ -25,14 +25,13 @@ namespace mm60PlgSv連合会取り込み
             sql = sql.Replace("%id%", dantaiId.ToString());
             DataTable dt = clsDataBase.getInstance().doSqlQuery(sql);
             string key = mm50simple.mm40Database.sqlCString(dt.Rows[0][0]).Trim();
-            string[] ret = key.Split('+');
-            return ret;
+            return key.Split('+');
         }
         
         public static DataTable getSettingMapData()
         {
             string sql = "select * from [{table}] order by [no]";
-            sql = sql.Replace("{table}", "mm60_登録_設定割当");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING_MAP);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -44,7 +43,7 @@ namespace mm60PlgSv連合会取り込み
                 from 
                     [{table}] 
                 order by [no]";
-            sql = sql.Replace("{table}", "mm60_登録_設定割当");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING_MAP);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -52,26 +51,26 @@ namespace mm60PlgSv連合会取り込み
         {
             DataTable dtKensaColInfo = getYokonarabiItemFKAC167(false);
             
-            string str = "";
+            string colFmt = "";
             string strFmt = "ＣＳＶ表示名 = '{0}' AND XMLデータ型 = 'ST'";
             HashSet<string> colSqlList = new HashSet<string>();
             foreach (string col in colList)
             {
-                str = "[{0}]  varchar(256),\r\n";
+                colFmt = clsConst.SQL_CREATE_ITEM_TEMP;
                 
                 if (dtKensaColInfo.Select(string.Format(strFmt, col)).Length > 0)
                 {
-                    str = "[{0}] nvarchar(256),\r\n";
+                    colFmt = clsConst.SQL_CREATE_ITEM_TEMP_ST;
                 }
                 
-                colSqlList.Add(string.Format(str, escapeName(col)));
+                colSqlList.Add(string.Format(colFmt, escapeName(col)));
             }
             
             string sql = clsCreateTable.getFKAC167TableSql();
             string vItem = string.Join("", colSqlList.ToArray());
             sql = sql.Replace("/* {variable_item} */", vItem);
             
-            doCreateTable("mm60_登録_FKAC167", sql);
+            doCreateTable(clsConst.TABLE_FKAC167, sql);
         }
         
         public static void doCreateYokonarabiTable()
@@ -82,43 +81,43 @@ namespace mm60PlgSv連合会取り込み
             else
                 dtYokonarabiItem = getYokonarabiItemFKAC167(true);
             
-            bool soshikinokaFound = dtYokonarabiItem.Select("[項目名] = '健康診断を実施した医師の氏名'").Count() > 0;
-            string soshikinoka = String.Format("[{0}] nvarchar(256),\r\n", "健康診断を実施した医師の氏名");
+            bool ishiShimeiFound = dtYokonarabiItem.Select("[項目名] = '健康診断を実施した医師の氏名'").Count() > 0;
+            string ishiShimeiCol = String.Format(clsConst.SQL_CREATE_ITEM_TEMP_ST, "健康診断を実施した医師の氏名");
             
             HashSet<string> colSqlList = new HashSet<string>();
             foreach (DataRow row in dtYokonarabiItem.Rows)
             {
-                if ("ST".Equals(row["XMLデータ型"].ToString()) || "健康診断を実施した医師の氏名".Equals(row["項目名"].ToString()))
+                if (clsConst.XML_DATA_TYPE_STRING.Equals(row["XMLデータ型"].ToString()) || "健康診断を実施した医師の氏名".Equals(row["項目名"].ToString()))
                 {
-                    colSqlList.Add(string.Format("[{0}] nvarchar(256),\r\n", escapeName(row["項目名"].ToString())));
+                    colSqlList.Add(string.Format(clsConst.SQL_CREATE_ITEM_TEMP_ST, escapeName(row["項目名"].ToString())));
                 }
                 else
                 {
-                    colSqlList.Add(string.Format("[{0}]  varchar(256),\r\n", escapeName(row["項目名"].ToString())));
+                    colSqlList.Add(string.Format(clsConst.SQL_CREATE_ITEM_TEMP, escapeName(row["項目名"].ToString())));
                 }
                 
                 // 健康診断を実施した医師の氏名
-                if (!soshikinokaFound && "9N511000000000049".Equals(row["検査項目コード"].ToString()))
+                if (!ishiShimeiFound && clsConst.JLAC10_ISHI_SHINDAN.Equals(row["検査項目コード"].ToString()))
                 {
-                    colSqlList.Add(soshikinoka);
+                    colSqlList.Add(ishiShimeiCol);
                 }
                 
                 // 心電図判定結果（ＹＧコード以外）はNVARCHAR
-                if ("9A110160700000011".Equals(row["検査項目コード"].ToString()))
+                if (clsConst.JLAC10_SHINDENZU_UMU.Equals(row["検査項目コード"].ToString()))
                 {
-                    colSqlList.Add(string.Format("[{0}] nvarchar(256),\r\n", "心電図判定"));
+                    colSqlList.Add(string.Format(clsConst.SQL_CREATE_ITEM_TEMP_ST, "心電図判定"));
                 }
             }
             
             // 健康診断を実施した医師の氏名
-            if (!colSqlList.Contains(soshikinoka))
-                colSqlList.Add(soshikinoka);
+            if (!colSqlList.Contains(ishiShimeiCol))
+                colSqlList.Add(ishiShimeiCol);
             
             string sql = clsCreateTable.getYokonarabiTableSql();
             string vItem = string.Join("", colSqlList.ToArray());
             sql = sql.Replace("/* {variable_item} */", vItem);
             
-            doCreateTable("mm60_登録_横並び", sql, true);
+            doCreateTable(clsConst.TABLE_YOKONARABI, sql, true);
         }
         
         // FKAC167への出力仕様がない場合;
@@ -143,10 +142,10 @@ namespace mm60PlgSv連合会取り込み
                             on
                                 c.[項目コード] = d.[項目コード]
                             order by c.[順番号]";
-            sql = sql.Replace("{tbl_fkac163}", "mm60_登録_FKAC163");
-            sql = sql.Replace("{tbl_fkac164}", "mm60_登録_FKAC164");
-            sql = sql.Replace("{tbl_kensa_komoku}", "mm50SP_m検査項目コード対応");
-            sql = sql.Replace("{tbl_kensa}", "mm50_m検査項目コード");
+            sql = sql.Replace("{tbl_fkac163}", clsConst.TABLE_FKAC163);
+            sql = sql.Replace("{tbl_fkac164}", clsConst.TABLE_FKAC164);
+            sql = sql.Replace("{tbl_kensa_komoku}", clsConst.TABLE_KENSA_KOMOKU);
+            sql = sql.Replace("{tbl_kensa}", clsConst.TABLE_KENSA);
             
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
@@ -215,12 +214,12 @@ namespace mm60PlgSv連合会取り込み
             {
                 sql = sql.Replace("{fkac167Join}", "");
             }
-            sql = sql.Replace("{tbl_fkac163}", "mm60_登録_FKAC163");
-            sql = sql.Replace("{tbl_fkac164}", "mm60_登録_FKAC164");
-            sql = sql.Replace("{tbl_fkac167}", "mm60_登録_FKAC167");
-            sql = sql.Replace("{tbl_fkac167_setting}", "mm60_登録_FKAC167_設定");
-            sql = sql.Replace("{tbl_kensa_komoku}", "mm50SP_m検査項目コード対応");
-            sql = sql.Replace("{tbl_kensa}", "mm50_m検査項目コード");
+            sql = sql.Replace("{tbl_fkac163}", clsConst.TABLE_FKAC163);
+            sql = sql.Replace("{tbl_fkac164}", clsConst.TABLE_FKAC164);
+            sql = sql.Replace("{tbl_fkac167}", clsConst.TABLE_FKAC167);
+            sql = sql.Replace("{tbl_fkac167_setting}", clsConst.TABLE_FKAC167_SETTING);
+            sql = sql.Replace("{tbl_kensa_komoku}", clsConst.TABLE_KENSA_KOMOKU);
+            sql = sql.Replace("{tbl_kensa}", clsConst.TABLE_KENSA);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -248,9 +247,9 @@ namespace mm60PlgSv連合会取り込み
                     t1.[ＣＳＶ表示名] IS NOT NULL
                 order by [順番号]
             ";
-            sql = sql.Replace("{tbl_fkac167}", "mm60_登録_FKAC167");
-            sql = sql.Replace("{tbl_fkac167_setting}", "mm60_登録_FKAC167_設定");
-            sql = sql.Replace("{tbl_kensa_komoku}", "mm50SP_m検査項目コード対応");
+            sql = sql.Replace("{tbl_fkac167}", clsConst.TABLE_FKAC167);
+            sql = sql.Replace("{tbl_fkac167_setting}", clsConst.TABLE_FKAC167_SETTING);
+            sql = sql.Replace("{tbl_kensa_komoku}", clsConst.TABLE_KENSA_KOMOKU);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -282,8 +281,8 @@ namespace mm60PlgSv連合会取り込み
         public static bool existsTable(string tableName)
         {
             string sql = "Select count(*) From sysobjects Where name ='" + escapeLiteral(tableName) + "'";
-            int iNum = clsDataBase.getInstance().doSqlQueryCount(sql);
-            return iNum > 0;
+            int count = clsDataBase.getInstance().doSqlQueryCount(sql);
+            return count > 0;
         }
         
         public static bool existsProcedure(string name)
@@ -319,8 +318,8 @@ namespace mm60PlgSv連合会取り込み
                 left join
                 (select filekey, count(*) errCnt from {tbl_log} group by filekey) sub
                 on  main.filekey = isnull(sub.filekey, '')";
-            sql = sql.Replace("{tbl_setting}", "mm60_登録_設定ファイル");
-            sql = sql.Replace("{tbl_log}", "mm60_登録_ログ読み込み");
+            sql = sql.Replace("{tbl_setting}", clsConst.TABLE_SETTING);
+            sql = sql.Replace("{tbl_log}", clsConst.TABLE_LOG);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -331,8 +330,8 @@ namespace mm60PlgSv連合会取り込み
                 (select filekey, count(*) errCnt from {tbl_log} group by filekey) sub
                 on  main.filekey = isnull(sub.filekey, '')
                 where main.fileKey = '{fileKey}'";
-            sql = sql.Replace("{tbl_setting}", "mm60_登録_設定ファイル");
-            sql = sql.Replace("{tbl_log}", "mm60_登録_ログ読み込み");
+            sql = sql.Replace("{tbl_setting}", clsConst.TABLE_SETTING);
+            sql = sql.Replace("{tbl_log}", clsConst.TABLE_LOG);
             sql = sql.Replace("{fileKey}", escapeLiteral(fileKey));
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
@@ -340,14 +339,14 @@ namespace mm60PlgSv連合会取り込み
         public static DataTable getKensakomokuCodeTaio()
         {
             string sql = "select [ＸＭＬ表示名],[列名] from [{tbl_kensa_komoku}] where ([列名] is not null and [列名] <> '') order by [順番号]";
-            sql = sql.Replace("{tbl_kensa_komoku}", "mm50SP_m検査項目コード対応");
+            sql = sql.Replace("{tbl_kensa_komoku}", clsConst.TABLE_KENSA_KOMOKU);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
         public static string getHokenjaNo()
         {
             string sql = "select max([保険者番号]) from [{tbl_setting}]";
-            sql = sql.Replace("{tbl_setting}", "mm60_登録_設定ファイル");
+            sql = sql.Replace("{tbl_setting}", clsConst.TABLE_SETTING);
             DataTable dt = clsDataBase.getInstance().doSqlQuery(sql);
             if (dt.Rows.Count <= 0)
                 return "";
@@ -375,7 +374,7 @@ namespace mm60PlgSv連合会取り込み
         public static int doWariateReset()
         {
             string sql = "update {table} set 割当列 = 推奨列";
-            sql = sql.Replace("{table}", "mm60_登録_設定割当");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING_MAP);
             return clsDataBase.getInstance().doSqlExec(sql);
         }
         
@@ -387,7 +386,7 @@ namespace mm60PlgSv連合会取り込み
                 clsDataBase.getInstance().BeginTran();
                 
                 string sql = "update {table} set 割当列 = @val where 列名 = @key";
-                sql = sql.Replace("{table}", "mm60_登録_設定割当");
+                sql = sql.Replace("{table}", clsConst.TABLE_SETTING_MAP);
                 SqlCommand com = clsDataBase.getInstance().createCommand(sql);
                 
                 foreach (KeyValuePair<string, string> pair in wariateData)
@@ -417,7 +416,7 @@ namespace mm60PlgSv連合会取り込み
                     [{tbl_setting}]
                 group by
                     [データ種別]";
-            sql = sql.Replace("{tbl_setting}", "mm60_登録_設定ファイル");
+            sql = sql.Replace("{tbl_setting}", clsConst.TABLE_SETTING);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
         
@@ -436,7 +435,7 @@ namespace mm60PlgSv連合会取り込み
                     ) as sub
                     on main.fileKey = sub.fileKey
             ";
-            sql = sql.Replace("{table}", "mm60_登録_設定ファイル");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING);
             return clsDataBase.getInstance().doSqlQuery(sql);
         }
     }

@@ -9,7 +9,7 @@ namespace mm60PlgSv連合会取り込み
     #region Database処理
     internal class clsDataBase
     {
-        private static clsDataBase instancd = new clsDataBase();
+        private static clsDataBase instance = new clsDataBase();
         
         private const int TIME_OUT = 0;
         
@@ -29,7 +29,7 @@ namespace mm60PlgSv連合会取り込み
         
         public static clsDataBase getInstance()
         {
-            return instancd;
+            return instance;
         }
 
         private void CreateConnection()

@@ -48,8 +48,7 @@ where
             sql = sql.Replace("{sql絞込み}", this.mmSql絞込み);
             sql = sql.Replace("{sql分類}", "count(*) as [健診受診者], count(ho.[ID]) as [保健指導対象者]");
 
-            DataTable tb = mm40Database.doSqlQuery(sql);
-            return tb;
+            return mm40Database.doSqlQuery(sql);
 
         }
 
