@@ -60,25 +60,24 @@ namespace mm60PlgSv連合会取り込み
         {
             ConvertLogFileName = convertLogFileName;
             
-            string strSql = SQL_KENSA_KOMOKU.Replace("{tbl_kensa}", "mm50SP_m検査項目コード対応");
+            string baseSql = SQL_KENSA_KOMOKU.Replace("{tbl_kensa}", clsConst.TABLE_KENSA_KOMOKU);
             
-            string sql = "";
-            sql = strSql;
+            string sql = baseSql;
             sql = sql.Replace("{target_col}", COL_NAME_MAX_VALUE);
             sql = sql.Replace("{tbl_name}", VALUE_IN_COL_KENSHIN);
             ConvertRule_MaxValue[DataType.Kenshin] = createConvertRule(sql);
             
-            sql = strSql;
+            sql = baseSql;
             sql = sql.Replace("{target_col}", COL_NAME_MAX_VALUE);
             sql = sql.Replace("{tbl_name}", VALUE_IN_COL_MONSHIN);
             ConvertRule_MaxValue[DataType.Monshin] = createConvertRule(sql);
             
-            sql = strSql;
+            sql = baseSql;
             sql = sql.Replace("{target_col}", COL_NAME_ROUND_RULE);
             sql = sql.Replace("{tbl_name}", VALUE_IN_COL_KENSHIN);
             ConvertRule_Round[DataType.Kenshin] = createConvertRule(sql);
             
-            sql = strSql;
+            sql = baseSql;
             sql = sql.Replace("{target_col}", COL_NAME_ROUND_RULE);
             sql = sql.Replace("{tbl_name}", VALUE_IN_COL_MONSHIN);
             ConvertRule_Round[DataType.Monshin] = createConvertRule(sql);
@@ -103,7 +102,7 @@ namespace mm60PlgSv連合会取り込み
         private SqlDataAdapter getAdapter()
         {
             string sql = clsFunc.getSqlYokonarabi_data();
-            sql = sql.Replace("{table}", "mm60_登録_横並び");
+            sql = sql.Replace("{table}", clsConst.TABLE_YOKONARABI);
             
             SqlCommand cmdSelect = clsDataBase.getInstance().createCommand(sql);
             SqlDataAdapter da = new SqlDataAdapter();
@@ -181,7 +180,7 @@ namespace mm60PlgSv連合会取り込み
             double dValue = 0;
             if (tryGetRoundRule(colName, type, out roundRule, out viewColName) &&
                 double.TryParse(value, out dValue) &&
-                isDesimal(dValue))
+                isDecimal(dValue))
             {
                 switch (roundRule)
                 {
@@ -213,15 +212,15 @@ namespace mm60PlgSv連合会取り込み
             return value;
         }
         
-        private bool tryGetRoundRule(string colName, int type, out string roundRoule, out string viewColName)
+        private bool tryGetRoundRule(string colName, int type, out string roundRule, out string viewColName)
         {
-            roundRoule = "";
+            roundRule = "";
             viewColName = "";
             
             if (!ConvertRule_Round[type].ContainsKey(colName))
                 return false;
             
-            roundRoule = getConvertRuleValue(ConvertRule_Round[type][colName]);
+            roundRule = getConvertRuleValue(ConvertRule_Round[type][colName]);
             viewColName = getConvertRuleColName(ConvertRule_Round[type][colName]);
             
             return true;
@@ -258,14 +257,14 @@ namespace mm60PlgSv連合会取り込み
             return ruleVal[fdName];
         }
         
-        private bool isDesimal(double dValue)
+        private bool isDecimal(double dValue)
         {
             return dValue - Math.Floor(dValue) != 0;
         }
         
         private void addConvertLog(int rowPos, string colName, string errMsg, string oldValue, string newValue)
         {
-            string[] ee = new string[]{
+            string[] logItems = new string[]{
                 (rowPos + 1).ToString(),
                 colName,
                 errMsg,
@@ -273,7 +272,7 @@ namespace mm60PlgSv連合会取り込み
                 newValue
             };
             
-            ConvertLog.Add(string.Join(",", ee));
+            ConvertLog.Add(string.Join(",", logItems));
         }
         
         public bool isConvertLog()
@@ -288,13 +287,13 @@ namespace mm60PlgSv連合会取り込み
         
         private void outputCsv(string csvFile, string header, List<string> data)
         {
-            using (StreamWriter sr = new StreamWriter(csvFile, false, Encoding.GetEncoding("UTF-8")))
+            using (StreamWriter sw = new StreamWriter(csvFile, false, Encoding.GetEncoding("UTF-8")))
             {
-                sr.WriteLine(header);
+                sw.WriteLine(header);
                 
                 for (int ii=0; ii < data.Count; ii ++)
                 {
-                    sr.WriteLine((ii + 1).ToString() + "," + data[ii]);
+                    sw.WriteLine((ii + 1).ToString() + "," + data[ii]);
                 }
             }
         }

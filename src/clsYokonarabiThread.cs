@@ -54,9 +54,9 @@ namespace mm60PlgSv連合会取り込み
 
             clsProgressEvent e = new clsProgressEvent();
 
-            e.TotalCount = 7 + 9 + itemTable.Rows.Count;
+            e.TotalCount = clsConst.YOKO_TOTAL_COUNT + itemTable.Rows.Count;
 
-            OnProcess(e, "初期処理を行います", ProcessMode.Start, 2);
+            OnProcess(e, "初期処理を行います", ProcessMode.Start, clsConst.YOKO_PROG_STEP);
 
             if (!init())
             {
@@ -70,7 +70,7 @@ namespace mm60PlgSv連合会取り込み
                 // トランザクション開始
                 clsDataBase.getInstance().BeginTran();
 
-                OnProcess(e, "受診者を抽出しています", ProcessMode.Status, 2);
+                OnProcess(e, "受診者を抽出しています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 if (!insertMainData())
                 {
                     clsDataBase.getInstance().Rollback();
@@ -80,17 +80,17 @@ namespace mm60PlgSv連合会取り込み
                 }
 
                 // 受診者 FKAC131
-                OnProcess(e, "受診者のデータを展開しています", ProcessMode.Status, 2);
+                OnProcess(e, "受診者のデータを展開しています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 updateFKAC131();
 
                 // 住所 TKAB051, TKAB061
-                OnProcess(e, "住所を登録しています", ProcessMode.Status, 2);
+                OnProcess(e, "住所を登録しています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 updateTAKB051_061();
 
                 // 処理区分
-                OnProcess(e, "健診結果の新規分/不明分を選り分けしています", ProcessMode.Status, 2);
+                OnProcess(e, "健診結果の新規分/不明分を選り分けしています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 updateNewKbn();
-                OnProcess(e, "健診結果の重複分を選り分けしています", ProcessMode.Status, 2);
+                OnProcess(e, "健診結果の重複分を選り分けしています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 updateDuplicateKbn();
 
                 // 健診データを横並びに
@@ -98,10 +98,10 @@ namespace mm60PlgSv連合会取り込み
 
 
                 // 医師情報
-                OnProcess(e, "健康診断を実施した医師の氏名を読み込んでいます", ProcessMode.Status, 2);
+                OnProcess(e, "健康診断を実施した医師の氏名を読み込んでいます", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
                 updateIshi();
 
-                OnProcess(e, "データの自動補正を行っています", ProcessMode.Status, 2);
+                OnProcess(e, "データの自動補正を行っています", ProcessMode.Status, clsConst.YOKO_PROG_STEP);
 
                 bool logCreate = autoDataCorrection();
 
@@ -110,11 +110,11 @@ namespace mm60PlgSv連合会取り込み
                 clsDataBase.getInstance().Commit();
 
                 // ビュー作成
-                clsYokonarabiView v1 = new clsYokonarabiView("mm60_登録_横並び_登録用_v", TblKenshin, DuplicateDic);
-                v1.doCreate();
+                clsYokonarabiView saveView = new clsYokonarabiView(clsConst.TABLE_YOKONARABI_SAVE_V, TblKenshin, DuplicateDic);
+                saveView.doCreate();
 
-                clsYokonarabiView v2 = new clsYokonarabiView("mm60_登録_横並び_表示用_v", TblKenshin, null);
-                v2.doCreate();
+                clsYokonarabiView displayView = new clsYokonarabiView(clsConst.TABLE_YOKONARABI_VIEW_V, TblKenshin, null);
+                displayView.doCreate();
 
                 createDuplicateCount(e, logCreate);
 
@@ -160,11 +160,11 @@ namespace mm60PlgSv連合会取り込み
                 clsDataBase.getInstance().Commit();
 
                 // ビュー作成
-                clsYokonarabiView v1 = new clsYokonarabiView("mm60_登録_横並び_登録用_v", TblKenshin, DuplicateDic);
-                v1.doCreate();
+                clsYokonarabiView saveView = new clsYokonarabiView(clsConst.TABLE_YOKONARABI_SAVE_V, TblKenshin, DuplicateDic);
+                saveView.doCreate();
 
-                clsYokonarabiView v2 = new clsYokonarabiView("mm60_登録_横並び_表示用_v", TblKenshin, null);
-                v2.doCreate();
+                clsYokonarabiView displayView = new clsYokonarabiView(clsConst.TABLE_YOKONARABI_VIEW_V, TblKenshin, null);
+                displayView.doCreate();
 
                 createDuplicateCount(e);
 
@@ -198,7 +198,7 @@ namespace mm60PlgSv連合会取り込み
             HokenjaNo = clsDataAccess.getHokenjaNo();
             if (HokenjaNo.Length <= 0)
             {
-                ErrorMessage = "保険者番号の取得に失敗しました";
+                ErrorMessage = clsConst.ERR_MSG_YOKO_HOKENJANO;
                 return false;
             }
 
@@ -233,7 +233,7 @@ namespace mm60PlgSv連合会取り込み
             }
             catch (Exception)
             {
-                ErrorMessage = "横並びテーブルの作成に失敗しました";
+                ErrorMessage = clsConst.ERR_MSG_YOKO_CREATE_TABLE;
                 ret = false;
             }
 
@@ -244,7 +244,7 @@ namespace mm60PlgSv連合会取り込み
         /// 主処理用メソッド
         /// </summary>
         /// <param name="e"></param>
-        private void OnProcess(clsProgressEvent e, string msg, ProcessMode mode = ProcessMode.Status, int step = 2)
+        private void OnProcess(clsProgressEvent e, string msg, ProcessMode mode = ProcessMode.Status, int step = clsConst.YOKO_PROG_STEP)
         {
             if (e.TotalCount >= e.Count + step)
             {
@@ -264,7 +264,7 @@ namespace mm60PlgSv連合会取り込み
                 case ProcessMode.Status:
                     if (this.CancelFlg)
                     {
-                        throw (new Exception("中断しました"));
+                        throw (new Exception(clsConst.MSG_PROGRESS_CANCEL));
                     }
                     OnProcessStatus(e);
                     break;
@@ -331,19 +331,19 @@ namespace mm60PlgSv連合会取り込み
             // 「3D046000001999902: ヘモグロビンA1C（２区分目）」の存在を再チェックしてHbA1cを立てる。
             bool existsHBA1C = false;
             string kensaCode = "";
-            List<string> comlist = new List<string>();
-            List<string> comCsvHeaderlist = new List<string>();
+            List<string> yokoColumnList = new List<string>();
+            List<string> fkacColumnList = new List<string>();
             foreach (DataRow row in itemTable.Rows)
             {
                 kensaCode = row["検査項目コード"].ToString();
-                if ("3D046000001999902".Equals(kensaCode) || "3D045000001999902".Equals(kensaCode))
+                if (clsConst.JLAC10_HBA1C_NGSP.Equals(kensaCode) || clsConst.JLAC10_HBA1C_JDS.Equals(kensaCode))
                 {
                     existsHBA1C = true;
                 }
                 else
                 {
-                    comlist.Add(row["項目名"].ToString());
-                    comCsvHeaderlist.Add(row["ＣＳＶ表示名"].ToString());
+                    yokoColumnList.Add(row["項目名"].ToString());
+                    fkacColumnList.Add(row["ＣＳＶ表示名"].ToString());
                 }
             }
             string hba1cStr = "";
@@ -351,16 +351,16 @@ namespace mm60PlgSv連合会取り込み
             {
                 hba1cStr = @",case when [ＨｂＡ１ｃ（NGSP値）] is null then [ＨｂＡ１ｃ（JDS値）] else [ＨｂＡ１ｃ（NGSP値）] end
 ";
-                comlist.Add("HbA1c");
+                yokoColumnList.Add("HbA1c");
             }
 
-            string yokoColumns = "[" + string.Join(@"],[", comlist.ToArray()) + @"]";
-            string fkacColumns = "[" + string.Join(@"],[", comCsvHeaderlist.ToArray()) + @"]";
+            string yokoColumns = "[" + string.Join(@"],[", yokoColumnList.ToArray()) + @"]";
+            string fkacColumns = "[" + string.Join(@"],[", fkacColumnList.ToArray()) + @"]";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
             sql = sql.Replace("{yoko_columns}", yokoColumns);
             sql = sql.Replace("{fkac167_columns}", fkacColumns);
-            sql = sql.Replace("{tbl_fkac167}", "mm60_登録_FKAC167");
+            sql = sql.Replace("{tbl_fkac167}", clsConst.TABLE_FKAC167);
             sql = sql.Replace("{hokenja_no}", HokenjaNo);
             sql = sql.Replace("{hba1c}", hba1cStr);
 
@@ -399,9 +399,9 @@ namespace mm60PlgSv連合会取り込み
                     [{tbl_fkac163}]
             ";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
             sql = sql.Replace("{hokenja_no}", HokenjaNo);
-            sql = sql.Replace("{tbl_fkac163}", "mm60_登録_FKAC163");
+            sql = sql.Replace("{tbl_fkac163}", clsConst.TABLE_FKAC163);
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -452,9 +452,9 @@ namespace mm60PlgSv連合会取り込み
             ";
 
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
             sql = sql.Replace("{hokenja_no}", HokenjaNo);
-            sql = sql.Replace("{tbl_fkac131}", "mm60_登録_FKAC131");
+            sql = sql.Replace("{tbl_fkac131}", clsConst.TABLE_FKAC131);
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -484,9 +484,9 @@ namespace mm60PlgSv連合会取り込み
                       = year(dateadd(month, -3, t1.[交付年月日西暦]))
             ";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
-            sql = sql.Replace("{table_TKAB051}", string.Format(sqlBase, "mm60_登録_TKAB051"));
-            sql = sql.Replace("{table_TKAB061}", string.Format(sqlBase, "mm60_登録_TKAB061"));
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
+            sql = sql.Replace("{table_TKAB051}", string.Format(sqlBase, clsConst.TABLE_TKAB051));
+            sql = sql.Replace("{table_TKAB061}", string.Format(sqlBase, clsConst.TABLE_TKAB061));
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -508,7 +508,7 @@ namespace mm60PlgSv連合会取り込み
 
             sql = sql.Replace("{where}", where);
             sql = sql.Replace(CHG_TBL_KENSHIN, TblKenshin);
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -521,19 +521,19 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         private string getNewWhere()
         {
-            List<string> ary = new List<string>();
-            foreach (KeyValuePair<string, string> s in DuplicateDic)
+            List<string> conditions = new List<string>();
+            foreach (KeyValuePair<string, string> pair in DuplicateDic)
             {
-                ary.Add(ITEM_NEW_WHERE_FORMAT.Replace("{0}", s.Key));
+                conditions.Add(ITEM_NEW_WHERE_FORMAT.Replace("{0}", pair.Key));
             }
 
             // 生年月日はNULLチェック対象に入れるので、NULLチェックリストに無い場合は入れる
             if (!(DuplicateDic.ContainsKey("[生年月日]")))
             {
-                ary.Add(ITEM_NEW_WHERE_FORMAT.Replace("{0}", "[生年月日]"));
+                conditions.Add(ITEM_NEW_WHERE_FORMAT.Replace("{0}", "[生年月日]"));
             }
 
-            return string.Join(" OR ", ary.ToArray());
+            return string.Join(" OR ", conditions.ToArray());
         }
 
         /// <summary>
@@ -556,7 +556,7 @@ namespace mm60PlgSv連合会取り込み
             sql = sql.Replace("{where}", where);
             sql = sql.Replace(CHG_TBL_KENSHIN, TblKyotsu_v);
             sql = sql.Replace(CHG_TBL_KYOTSU_V, TblKyotsu_v);
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -569,16 +569,16 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         private string getDuplicateWhere()
         {
-            List<string> ary = new List<string>();
+            List<string> conditions = new List<string>();
 
             bool isSqlReplace = false;
-            foreach (KeyValuePair<string, string> s in DuplicateDic)
+            foreach (KeyValuePair<string, string> pair in DuplicateDic)
             {
-                isSqlReplace = (s.Key.Equals("[氏名カナ]") || s.Key.Equals("[被保険者名漢字]"));
-                ary.Add(getDuplicateWhereItem(s.Key, s.Value, isSqlReplace));
+                isSqlReplace = (pair.Key.Equals("[氏名カナ]") || pair.Key.Equals("[被保険者名漢字]"));
+                conditions.Add(getDuplicateWhereItem(pair.Key, pair.Value, isSqlReplace));
             }
 
-            return string.Join(" AND ", ary.ToArray());
+            return string.Join(" AND ", conditions.ToArray());
         }
 
         /// <summary>
@@ -630,7 +630,7 @@ namespace mm60PlgSv連合会取り込み
             ";
             string subSql = @"select * from [{view_kenshin_kk}] where 検査項目コード = '{komoku_id}'";
 
-            subSql = subSql.Replace("{view_kenshin_kk}", "mm60_登録_健診結果_v");
+            subSql = subSql.Replace("{view_kenshin_kk}", clsConst.TABLE_KENSHIN_KK_V);
 
             int ret = 0;
 
@@ -639,14 +639,14 @@ namespace mm60PlgSv連合会取り込み
                 OnProcess(e, String.Format("健診データを横並びに展開しています({0})", row["検査項目コード"].ToString()), ProcessMode.Status, 1);
                 sql = baseSql;
                 sql = sql.Replace("{subSql}", subSql);
-                sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+                sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
                 sql = sql.Replace("{komoku_name}", row["項目名"].ToString());
                 sql = sql.Replace("{komoku_id}", row["検査項目コード"].ToString());
 
                 ret += clsDataBase.getInstance().doExecuteQuery(sql);
 
                 // 心電図時のみ判定を更新
-                if ("9A110160700000011".Equals(row["検査項目コード"].ToString()))
+                if (clsConst.JLAC10_SHINDENZU_UMU.Equals(row["検査項目コード"].ToString()))
                 {
                     ret += updateShindenHantei(row);
                 }
@@ -674,8 +674,8 @@ namespace mm60PlgSv連合会取り込み
                 and {table}.健診実施年月日 = t0.dt
             ";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
-            sql = sql.Replace("{view_kenshin_kk}", "mm60_登録_健診結果_v");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
+            sql = sql.Replace("{view_kenshin_kk}", clsConst.TABLE_KENSHIN_KK_V);
             sql = sql.Replace("{komoku_id}", row["検査項目コード"].ToString());
 
             return clsDataBase.getInstance().doExecuteQuery(sql);
@@ -704,8 +704,8 @@ namespace mm60PlgSv連合会取り込み
                 and {table}.健診実施年月日 = t0.dt
             ";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
-            sql = sql.Replace("{tbl_fkac163}", "mm60_登録_FKAC163");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
+            sql = sql.Replace("{tbl_fkac163}", clsConst.TABLE_FKAC163);
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
 
@@ -734,7 +734,7 @@ namespace mm60PlgSv連合会取り込み
                 set [状態] = {status}
             ";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_設定ファイル");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_SETTING);
             sql = sql.Replace("{status}", 2.ToString());
 
             int ret = clsDataBase.getInstance().doExecuteQuery(sql);
@@ -751,7 +751,7 @@ namespace mm60PlgSv連合会取り込み
         {
             string sql = "select 新規重複 g, count(*) c from {table} group by 新規重複";
 
-            sql = sql.Replace(CHG_TBL_YOKONARABI, "mm60_登録_横並び");
+            sql = sql.Replace(CHG_TBL_YOKONARABI, clsConst.TABLE_YOKONARABI);
 
             DataTable ret = clsDataBase.getInstance().doSqlQuery(sql);
 

@@ -25,7 +25,7 @@ namespace mm60PlgSv連合会取り込み
         /// 列名からカラムを引く辞書
         /// (横並びが「個人_XX」、健診が「XX」で入っているので、上手く同じになるように作り替える)
         /// </summary>
-        Dictionary<string, string> SettinColNameDic = new Dictionary<string, string>(){
+        Dictionary<string, string> SettingColNameDic = new Dictionary<string, string>(){
             {"保険者番号",      "個人_保険者番号"},
             {"被保険者証記号",  "個人_被保険者証等記号"},
             {"被保険者証番号",  "個人_被保険者証等番号"},
@@ -63,29 +63,29 @@ namespace mm60PlgSv連合会取り込み
         /// </summary>
         private void init()
         {
-            ColumnYokonarabi = clsDataAccess.getColumnInfo("mm60_登録_横並び");
+            ColumnYokonarabi = clsDataAccess.getColumnInfo(clsConst.TABLE_YOKONARABI);
             ColumnKenshin = clsDataAccess.getColumnInfo(KenshinTableName);
             TblSettingMap = clsDataAccess.getSettingMapData();
-            KensakomokuTaioDic = createKensakomokuTioDic();
+            KensakomokuTaioDic = createKensakomokuTaioDic();
 
             clsDataAccess.dropView(ViewName);
 
             string key = "";
             string value = "";
-            foreach (KeyValuePair<string, string> s in DuplicateDic)
+            foreach (KeyValuePair<string, string> pair in DuplicateDic)
             {
-                value = s.Value.Replace("[", "").Replace("]", "");
-                key = s.Key.Replace("[", "").Replace("]", "");
+                value = pair.Value.Replace("[", "").Replace("]", "");
+                key = pair.Key.Replace("[", "").Replace("]", "");
 
                 key = getSettingKey(key, value);
 
-                if (SettinColNameDic.ContainsKey(key))
+                if (SettingColNameDic.ContainsKey(key))
                 {
-                    SettinColNameDic[key] = value;
+                    SettingColNameDic[key] = value;
                 }
                 else
                 {
-                    SettinColNameDic.Add(key, value);
+                    SettingColNameDic.Add(key, value);
                 }
             }
         }
@@ -99,7 +99,7 @@ namespace mm60PlgSv連合会取り込み
         private string getSettingKey(string key, string value)
         {
             // 値から「個人_」等がついたキー名を取得する
-            string retKey = existsSettinValue(value);
+            string retKey = existsSettingValue(value);
             if (string.IsNullOrEmpty(retKey))
             {
                 retKey = key;
@@ -113,12 +113,12 @@ namespace mm60PlgSv連合会取り込み
         /// </summary>
         /// <param name="value">比較値</param>
         /// <returns></returns>
-        private string existsSettinValue(string value)
+        private string existsSettingValue(string value)
         {
             string key = "";
             try
             {
-                key = SettinColNameDic.First(x => x.Value == value).Key;
+                key = SettingColNameDic.First(x => x.Value == value).Key;
             }
             catch (Exception)
             {
@@ -132,7 +132,7 @@ namespace mm60PlgSv連合会取り込み
         /// KENSAKOMOKU対応表を作成する。（ＸＭＬ表示名, 列名）
         /// </summary>
         /// <returns></returns>
-        private Dictionary<string, string> createKensakomokuTioDic()
+        private Dictionary<string, string> createKensakomokuTaioDic()
         {
             Dictionary<string, string> dic = new Dictionary<string, string>();
             DataTable tbl = clsDataAccess.getKensakomokuCodeTaio();
@@ -183,10 +183,10 @@ namespace mm60PlgSv連合会取り込み
                         columns.Add(field);
                     }
                 }
-                else if (SettinColNameDic.ContainsKey(name))
+                else if (SettingColNameDic.ContainsKey(name))
                 {
                     // 設定マッピング対象
-                    field = getSettinColField(name, SettinColNameDic[name]);
+                    field = getSettingColField(name, SettingColNameDic[name]);
                     if (field.Length > 0)
                     {
                         columns.Add(field);
@@ -194,7 +194,7 @@ namespace mm60PlgSv連合会取り込み
                 }
                 else
                 {
-                    if (existsSettinValue(name).Length > 0)
+                    if (existsSettingValue(name).Length > 0)
                     {
                         continue;
                     }
@@ -241,7 +241,7 @@ namespace mm60PlgSv連合会取り込み
             sql += " from {table}";
 
             sql = sql.Replace("{view}", ViewName);
-            sql = sql.Replace("{table}", "mm60_登録_横並び");
+            sql = sql.Replace("{table}", clsConst.TABLE_YOKONARABI);
 
             clsDataBase.getInstance().doSqlExec(sql);
         }
@@ -311,7 +311,7 @@ namespace mm60PlgSv連合会取り込み
         /// <param name="fromColName">横並びの列名</param>
         /// <param name="toColName">健診結果の列名</param>
         /// <returns></returns>
-        private string getSettinColField(string fromColName, string toColName)
+        private string getSettingColField(string fromColName, string toColName)
         {
             string field = "";
 
@@ -385,8 +385,8 @@ namespace mm60PlgSv連合会取り込み
         {
             string sql = "select max([作成日時]) from [{table}] where fileKey like '{fileKey}%'";
 
-            sql = sql.Replace("{table}", "mm60_登録_設定ファイル");
-            sql = sql.Replace("{fileKey}", "FKAC131");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING);
+            sql = sql.Replace("{fileKey}", clsConst.CSV_TYPE_FKAC131);
 
             DataTable ret = clsDataBase.getInstance().doSqlQuery(sql);
 
