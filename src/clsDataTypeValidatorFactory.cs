@@ -7,19 +7,19 @@ namespace mm60PlgSv連合会取り込み
 {
     class clsDataTypeValidatorFactory
     {
-        Dictionary<string, clsDataTypeValidator> dic = new Dictionary<string, clsDataTypeValidator>();
+        Dictionary<string, clsDataTypeValidator> validatorDic = new Dictionary<string, clsDataTypeValidator>();
         private clsDataTypeValidatorFactory()
         {
             HashSet<string> jlac10Set = createJLAC10Set();
-            foreach (string dt in clsFunc.getDataTypes())
+            foreach (string dataType in clsFunc.getDataTypes())
             {
-                if ("FKAC163".Equals(dt) || "FKAC164".Equals(dt))
+                if (clsConst.CSV_TYPE_FKAC163.Equals(dataType) || clsConst.CSV_TYPE_FKAC164.Equals(dataType))
                 {
-                    dic.Add(dt, new clsDataTypeValidator(dt, jlac10Set));
+                    validatorDic.Add(dataType, new clsDataTypeValidator(dataType, jlac10Set));
                 }
                 else
                 {
-                    dic.Add(dt, new clsDataTypeValidator(dt));
+                    validatorDic.Add(dataType, new clsDataTypeValidator(dataType));
                 }
             }
         }
@@ -33,12 +33,12 @@ namespace mm60PlgSv連合会取り込み
         public clsDataTypeValidator getDataTypeValidator(string dataType)
         {
             // 保健指導判定はそのまま通す
-            if (dataType.Equals("FKAC167"))
+            if (dataType.Equals(clsConst.CSV_TYPE_FKAC167))
             {
                 return new clsDataTypeValidator(dataType);
             }
 
-            return dic[clsFunc.getDataType(dataType)];
+            return validatorDic[clsFunc.getDataType(dataType)];
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace mm60PlgSv連合会取り込み
             HashSet<string> set = new HashSet<string>();
 
             string sql = "select [項目コード] from {table} order by [順番号]";
-            sql = sql.Replace("{table}", "mm50SP_m検査項目コード対応");
+            sql = sql.Replace("{table}", clsConst.TABLE_KENSA_KOMOKU);
             // コンストラクタ内でインスタンス取得のためここで行う
             DataTable tbl = clsDataBase.getInstance().doSqlQuery(sql);
             foreach (DataRow row in tbl.Rows)
@@ -129,26 +129,26 @@ namespace mm60PlgSv連合会取り込み
             if (rows.Length <= 0)
             {
                 // 規定以上の項目がある場合エラーとする
-                ErrorList.Add(new clsValidationError(pair, "存在しない項目が設定されています", keyList.IndexOf(pair.Key)));
+                ErrorList.Add(new clsValidationError(pair, clsConst.ERR_MSG_CSV_NO_FIELD, keyList.IndexOf(pair.Key)));
             }
             else
             {
                 // NULLチェック
                 if (!checkNull(pair, rows[0]))
                 {
-                    ErrorList.Add(new clsValidationError(pair, "必須項目が設定されてません", keyList.IndexOf(pair.Key)));
+                    ErrorList.Add(new clsValidationError(pair, clsConst.ERR_MSG_CSV_REQUIRED, keyList.IndexOf(pair.Key)));
                 }
 
                 // 型チェック
                 if (!checkType(pair, rows[0]))
                 {
-                    ErrorList.Add(new clsValidationError(pair, "型が一致しません", keyList.IndexOf(pair.Key)));
+                    ErrorList.Add(new clsValidationError(pair, clsConst.ERR_MSG_CSV_FIELD_TYPE, keyList.IndexOf(pair.Key)));
                 }
 
                 // 桁数チェック
                 if (!checkLength(pair, rows[0]))
                 {
-                    ErrorList.Add(new clsValidationError(pair, "桁数がオーバーしています", keyList.IndexOf(pair.Key)));
+                    ErrorList.Add(new clsValidationError(pair, clsConst.ERR_MSG_CSV_LENGTH_OVER, keyList.IndexOf(pair.Key)));
                 }
             }
 

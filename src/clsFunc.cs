@@ -33,7 +33,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         public static string showFolderDialog(IntPtr parent, string prePath)
         {
-            using (CommonOpenFileDialog dlg = new CommonOpenFileDialog("連合会データが格納されているフォルダを選択してください"))
+            using (CommonOpenFileDialog dlg = new CommonOpenFileDialog(clsConst.MSG_FOLDER_DIALOG))
             {
                 string folder = "";
                 dlg.IsFolderPicker = true;
@@ -62,25 +62,25 @@ namespace mm60PlgSv連合会取り込み
 
             switch (getDataType(dataType))
             {
-                case "FKAC131":
-                    table = "mm60_登録_FKAC131";
+                case clsConst.CSV_TYPE_FKAC131:
+                    table = clsConst.TABLE_FKAC131;
                     break;
-                case "FKAC163":
-                    table = "mm60_登録_FKAC163";
+                case clsConst.CSV_TYPE_FKAC163:
+                    table = clsConst.TABLE_FKAC163;
                     break;
-                case "FKAC167":
-                    table = "mm60_登録_FKAC167";
+                case clsConst.CSV_TYPE_FKAC167:
+                    table = clsConst.TABLE_FKAC167;
                     break;
-                case "FKAC164":
-                    table = "mm60_登録_FKAC164";
+                case clsConst.CSV_TYPE_FKAC164:
+                    table = clsConst.TABLE_FKAC164;
                     break;
-                case "TKAB051":
-                case "TKAB052":
-                    table = "mm60_登録_TKAB051";
+                case clsConst.CSV_TYPE_TKAB051:
+                case clsConst.CSV_TYPE_TKAB052:
+                    table = clsConst.TABLE_TKAB051;
                     break;
-                case "TKAB061":
-                case "TKAB062":
-                    table = "mm60_登録_TKAB061";
+                case clsConst.CSV_TYPE_TKAB061:
+                case clsConst.CSV_TYPE_TKAB062:
+                    table = clsConst.TABLE_TKAB061;
                     break;
                 default:
                     break;
@@ -97,13 +97,13 @@ namespace mm60PlgSv連合会取り込み
         public static string getDataType(string dataType)
         {
             string ret = dataType;
-            if (dataType.Equals("TKAB051") || dataType.Equals("TKAB052"))
+            if (dataType.Equals(clsConst.CSV_TYPE_TKAB051) || dataType.Equals(clsConst.CSV_TYPE_TKAB052))
             {
-                ret = "TKAB051";
+                ret = clsConst.CSV_TYPE_TKAB051;
             }
-            else if (dataType.Equals("TKAB061") || dataType.Equals("TKAB062"))
+            else if (dataType.Equals(clsConst.CSV_TYPE_TKAB061) || dataType.Equals(clsConst.CSV_TYPE_TKAB062))
             {
-                ret = "TKAB061";
+                ret = clsConst.CSV_TYPE_TKAB061;
             }
 
             return ret;
@@ -115,7 +115,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         public static List<string> getDataTypes()
         {
-            return new List<string>(new string[] { "FKAC131", "FKAC163", "FKAC164", "FKAC167", "TKAB051", "TKAB061" });
+            return new List<string>(new string[] { clsConst.CSV_TYPE_FKAC131, clsConst.CSV_TYPE_FKAC163, clsConst.CSV_TYPE_FKAC164, clsConst.CSV_TYPE_FKAC167, clsConst.CSV_TYPE_TKAB051, clsConst.CSV_TYPE_TKAB061 });
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         public static List<string> getAllDataTypes()
         {
-            return new List<string>(new string[] { "FKAC131", "FKAC163", "FKAC164", "FKAC167", "TKAB051", "TKAB052", "TKAB061", "TKAB062" });
+            return new List<string>(new string[] { clsConst.CSV_TYPE_FKAC131, clsConst.CSV_TYPE_FKAC163, clsConst.CSV_TYPE_FKAC164, clsConst.CSV_TYPE_FKAC167, clsConst.CSV_TYPE_TKAB051, clsConst.CSV_TYPE_TKAB052, clsConst.CSV_TYPE_TKAB061, clsConst.CSV_TYPE_TKAB062 });
         }
 
         public static FileInfo[] getFileInfos(string folder)
@@ -137,7 +137,7 @@ namespace mm60PlgSv連合会取り込み
                 string pattern = "";
                 foreach (string dataType in getAllDataTypes())
                 {
-                    pattern = string.Format("*{0}*.csv", dataType);
+                    pattern = string.Format(clsConst.CSV_FILE_TYPE, dataType);
                     fileInfos.AddRange(di.GetFiles(pattern, SearchOption.TopDirectoryOnly));
 
                 }
@@ -162,21 +162,21 @@ namespace mm60PlgSv連合会取り込み
         /// <returns></returns>
         public static Duplicate getDuplicateProperty()
         {
-            Duplicate d = Duplicate.Default;
+            Duplicate duplicate = Duplicate.Default;
 
-            switch ((long)mm60PlgSv連合会取り込み.Properties.Settings.Default.SettingMode)
+            switch (mm60PlgSv連合会取り込み.Properties.Settings.Default.SettingMode)
             {
                 case 1:
-                    d = Duplicate.KojinNo;
+                    duplicate = Duplicate.KojinNo;
                     break;
                 case 2:
-                    d = Duplicate.KojinInfo;
+                    duplicate = Duplicate.KojinInfo;
                     break;
                 default:
-                    d = Duplicate.Default;
+                    duplicate = Duplicate.Default;
                     break;
             }
-            return d;
+            return duplicate;
         }
 
         public static string getMonshinTableName(int dantaiId)
@@ -219,7 +219,7 @@ namespace mm60PlgSv連合会取り込み
                     @サイズ,
                     @ログ,
                     @補足)";
-            sql = sql.Replace("{table}", "mm60_登録_ログ読み込み");
+            sql = sql.Replace("{table}", clsConst.TABLE_LOG);
             
             for (int i = 0; i < list.Count; i++)
             {
@@ -256,7 +256,7 @@ namespace mm60PlgSv連合会取り込み
                     @サイズ,
                     @ログ,
                     @補足)";
-            sql = sql.Replace("{table}", "mm60_登録_ログ読み込み");
+            sql = sql.Replace("{table}", clsConst.TABLE_LOG);
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("fileKey", reader.FileKey);
@@ -290,7 +290,7 @@ namespace mm60PlgSv連合会取り込み
                     @サイズ,
                     @ログ,
                     @補足)";
-            sql = sql.Replace("{table}", "mm60_登録_ログ読み込み");
+            sql = sql.Replace("{table}", clsConst.TABLE_LOG);
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("fileKey", fileKey);
@@ -318,7 +318,7 @@ namespace mm60PlgSv連合会取り込み
         public static bool existsError(int status)
         {
             string sql = "select count([FileKey]) from [{table}] where [状態] = {status}";
-            sql = sql.Replace("{table}", "mm60_登録_設定ファイル");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING);
             sql = sql.Replace("{status}", status.ToString());
             return clsDataBase.getInstance().doSqlQueryCount(sql) > 0 ? true : false;
         }
@@ -326,7 +326,7 @@ namespace mm60PlgSv連合会取り込み
         public static bool isAllStatus(int status)
         {
             string sql = "select count([FileKey]) from [{table}] where [状態] <> {status}";
-            sql = sql.Replace("{table}", "mm60_登録_設定ファイル");
+            sql = sql.Replace("{table}", clsConst.TABLE_SETTING);
             sql = sql.Replace("{status}", status.ToString());
             return clsDataBase.getInstance().doSqlQueryCount(sql) == 0 ? true : false;
         }
@@ -357,8 +357,8 @@ namespace mm60PlgSv連合会取り込み
                     t0.項目コード = c.項目コード
                 order by 
                     c.順番号";
-            sql = sql.Replace("{tbl_kensa}", "mm50_m検査項目コード");
-            sql = sql.Replace("{tbl_kensa_komoku}", "mm50SP_m検査項目コード対応");
+            sql = sql.Replace("{tbl_kensa}", clsConst.TABLE_KENSA);
+            sql = sql.Replace("{tbl_kensa_komoku}", clsConst.TABLE_KENSA_KOMOKU);
             DataTable tbl = clsDataBase.getInstance().doSqlQuery(sql);
             string jlac10 = "";
             string columnName = "";
@@ -451,7 +451,7 @@ namespace mm60PlgSv連合会取り込み
         public static bool isReadFKAC163()
         {
             DataTable tbl = clsDataAccess.getDataTypeCount();
-            return clsFunc.getDataTypeCount("FKAC163", tbl) > 0 ? true : false;
+            return clsFunc.getDataTypeCount(clsConst.CSV_TYPE_FKAC163, tbl) > 0 ? true : false;
         }
 
         public static int getDataTypeCount(string dataType, DataTable tbl)
